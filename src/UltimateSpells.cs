@@ -51,7 +51,7 @@ namespace Assets.Scripts {
 						result = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Frostblast_charges, Upgrades.MaxProgress(Upgrades.UpgradeType.Frostblast_charges));
 					}
 					if(Main.CurrentLevel == 0) {
-						if(Main.CurrentTutorialStep == Tutorial.TutorialSteps.None || Main.CurrentTutorialStep == Tutorial.TutorialSteps.FireballPractice || Main.CurrentTutorialStep == Tutorial.TutorialSteps.PyroblastShow || Main.CurrentTutorialStep == Tutorial.TutorialSteps.PyroblastPractice) {
+						if(Main.CurrentTutorialStep == Tutorial.TutorialSteps.FireballShow || Main.CurrentTutorialStep == Tutorial.TutorialSteps.FireballPractice || Main.CurrentTutorialStep == Tutorial.TutorialSteps.PyroblastShow || Main.CurrentTutorialStep == Tutorial.TutorialSteps.PyroblastPractice) {
 							result = 0;
 						}
 					}

@@ -67,7 +67,7 @@ namespace Assets.Scripts {
                 this._transform.Find("Logo_Lighted").gameObject.SetActive(true);
                 this._transform.Find("Logo_Gamepad").localPosition = new UnityEngine.Vector3(0f, 0f, -255f);
                 this._animationsStarted[i] = true;
-                Sound.PlaySound(Sound.SoundType.Galletec_clash);
+                Sound.PlaySound(Sound.SoundType.Niceplay_clash);
             }
             i = 3;
             if (((this._animationsStarted[i] == false) 

@@ -22,7 +22,7 @@ namespace Assets.Scripts
 
         private void OnTriggerStay2D(Collider2D other)
         {
-            if (other.gameObject.layer == (int)Main.Layers.Monsters &&
+            if (other.gameObject.layer == 9 &&
                 base.transform.root.GetComponent<Spell>() != null &&
                 !base.transform.root.GetComponent<Spell>().ExplodeMonsters.Contains(other.gameObject))
             {
@@ -32,7 +32,7 @@ namespace Assets.Scripts
 
         private void OnTriggerExit2D(Collider2D other)
         {
-            if (other.gameObject.layer == (int)Main.Layers.Monsters &&
+            if (other.gameObject.layer == 9 &&
                 base.transform != null &&
                 base.transform.root != null &&
                 base.transform.root.GetComponent<Spell>() != null &&

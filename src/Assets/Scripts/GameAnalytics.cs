@@ -74,7 +74,7 @@ namespace Assets.Scripts
 
                 // on player related to spellbooks
                 DropSpellbook(-1, false);
-                BuyIap(IapPurchaser.IapPurchaseType.spellbook1.ToString());
+                BuyIap(IapPurchaser.IapPurchaseType.spellbook2.ToString());
 
                 // special button
                 SecretButtonResetProgress(-1); //debug

@@ -454,7 +454,7 @@ namespace Assets.Scripts
 
         case ButtonActions.DialogQuitGameYes:
           Main.CancelDialog();
-          Main.QuitLevel();
+          Main.QuitLevel( 0 );
           break;
 
         case ButtonActions.DialogRestartGameYes:
@@ -684,7 +684,7 @@ namespace Assets.Scripts
         case ButtonActions.ShareFacebook:
           Bank.SetBankHighlighting( false );
           if ( Main.InternetConnectionExists() )
-            StartCoroutine( Bank.OpeningFacebook() );
+            StartCoroutine( Bank.OpeningFacebook( true ) );
           else
             Main.ShowDialogNoInternet();
           break;
@@ -692,7 +692,7 @@ namespace Assets.Scripts
         case ButtonActions.ShareTwitter:
           Bank.SetBankHighlighting( false );
           if ( Main.InternetConnectionExists() )
-            StartCoroutine( Bank.OpeningTwitter() );
+            StartCoroutine( Bank.OpeningTwitter( true ) );
           else
             Main.ShowDialogNoInternet();
           break;
@@ -774,7 +774,7 @@ namespace Assets.Scripts
 
         case ButtonActions.RateGameYes:
           GameAnalytics.LeaveReview( GameAnalytics.LeaveReviewType.DialogYes, Reviews.CurrentStoreName() );
-          if ( Reviews.GetCurrentStoreType() != Reviews.StoresType.Website )
+          if ( Reviews.GetCurrentStoreType() != Reviews.TypeOfStore.None )
           {
             Reviews.GoToApplicationInStore();
           }

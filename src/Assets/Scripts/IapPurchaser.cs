@@ -203,7 +203,7 @@ namespace Assets.Scripts
 					Save.SpellbookOfferState = Save.IapSpecialOffersStates.Purchased;
 					Main.CancelBankSpecialOffer();
 					Main.CloseMainMenu();
-					Main.OpenMainMenu(Main.MainMenuTabs.Bank, false);
+					Main.OpenMainMenu(Main.MainMenuTabs.Bank, false, true);
 					Save.WriteOnDisk();
 				}
 				else if (string.Equals(args.purchasedProduct.definition.id, IapPurchaseType.castleskin_inferno2.ToString(), StringComparison.Ordinal) ||
@@ -212,8 +212,8 @@ namespace Assets.Scripts
 					GameAnalytics.BuyIap(args.purchasedProduct.definition.id);
 					Main.ShowNotification(Localization.AddLineBreaks(Localization.GetLocalizedText("#ingame_notification_item_purchased").Replace("[0]", Localization.GetLocalizedText("#castle_skin_name_inferno")), 23), "iap_castle_icon");
 					AddIapToPurchasedList(args.purchasedProduct.definition.id);
-					GameAnalytics.UnlockCastleSkin(global::Castle.CastleSkins.Inferno.ToString(), Save.UnlockedLevels);
-					Save.CastleSkinsUnlocks[(int) global::Castle.CastleSkins.Inferno] = 1;
+					GameAnalytics.UnlockCastleSkin(Castle.CastleSkins.Inferno.ToString(), Save.UnlockedLevels);
+					Save.CastleSkinsUnlocks[(int) Castle.CastleSkins.Inferno] = 1;
 					if (Main.GameState == Main.GameStates.MainMenu)
 					{
 						Main.RefreshCastleSkinsTree();
@@ -228,8 +228,8 @@ namespace Assets.Scripts
 					GameAnalytics.BuyIap(args.purchasedProduct.definition.id);
 					Main.ShowNotification(Localization.AddLineBreaks(Localization.GetLocalizedText("#ingame_notification_item_purchased").Replace("[0]", Localization.GetLocalizedText("#castle_skin_name_necropolis")), 23), "iap_castle_icon");
 					AddIapToPurchasedList(args.purchasedProduct.definition.id);
-					GameAnalytics.UnlockCastleSkin(global::Castle.CastleSkins.Necropolis.ToString(), Save.UnlockedLevels);
-					Save.CastleSkinsUnlocks[(int) global::Castle.CastleSkins.Necropolis] = 1;
+					GameAnalytics.UnlockCastleSkin(Castle.CastleSkins.Necropolis.ToString(), Save.UnlockedLevels);
+					Save.CastleSkinsUnlocks[(int) Castle.CastleSkins.Necropolis] = 1;
 					if (Main.GameState == Main.GameStates.MainMenu)
 					{
 						Main.RefreshCastleSkinsTree();
@@ -243,8 +243,8 @@ namespace Assets.Scripts
 					GameAnalytics.BuyIap(args.purchasedProduct.definition.id);
 					Main.ShowNotification(Localization.AddLineBreaks(Localization.GetLocalizedText("#ingame_notification_item_purchased").Replace("[0]", Localization.GetLocalizedText("#castle_skin_name_twilight")), 23), "iap_castle_icon");
 					AddIapToPurchasedList(args.purchasedProduct.definition.id);
-					GameAnalytics.UnlockCastleSkin(global::Castle.CastleSkins.Twilight.ToString(), Save.UnlockedLevels);
-					Save.CastleSkinsUnlocks[(int) global::Castle.CastleSkins.Twilight] = 1;
+					GameAnalytics.UnlockCastleSkin(Castle.CastleSkins.Twilight.ToString(), Save.UnlockedLevels);
+					Save.CastleSkinsUnlocks[(int) Castle.CastleSkins.Twilight] = 1;
 					if (Main.GameState == Main.GameStates.MainMenu)
 					{
 						Main.RefreshCastleSkinsTree();

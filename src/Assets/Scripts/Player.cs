@@ -323,7 +323,7 @@ public class Player : MonoBehaviour {
 				if (
 					(Main.CurrentLevel != 0) || 
 					(
-						!(Main.CurrentTutorialStep == Tutorial.TutorialSteps.Fire)
+						!(Main.CurrentTutorialStep == Tutorial.TutorialSteps.FireballShow)
 						&& !(Main.CurrentTutorialStep == Tutorial.TutorialSteps.FireballPractice)
 					)
 				) {

@@ -90,7 +90,7 @@ namespace Assets.Scripts
             Purchased = 2
         }
 
-        public static void WriteOnDisk(bool setLocalNotifications)
+        public static void WriteOnDisk(bool setLocalNotifications = true)
         {
             // If the player turned on internet (or the game in a beginning
             // get internet, while progress load from defaults) check save

@@ -1,9 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.Monsters;
-using Assets.Scripts.GUI.Screens.Game;
-using Assets.Scripts.GUI;
-using Assets.Scripts.Upgrades;
-using Assets.Scripts.Spawn;
 
 namespace Assets.Scripts
 {

@@ -27,7 +27,7 @@ namespace Assets.Scripts {
 		private static float ShowWindowCurrentTime = 0f;
 
 		public static void WaitToShowRateGameWindow() {
-			if (Main.GameState == Main.GameStates.MainMenu && Main.MainMenuTab == Main.MainMenuTabs.MainMenu
+			if (Main.GameState == Main.GameStates.MainMenu && Main.MainMenuTab == Main.MainMenuTabs.Levels
 			    && !Main.SelectLevelWindowActive) {
 				if (ShowWindowCurrentTime < ShowWindowMaxTime) {
 					ShowWindowCurrentTime += Time.unscaledDeltaTime;

@@ -3748,7 +3748,7 @@ namespace Assets.Scripts
             GameAnalytics.ButtonMoreGames();
             
             Reviews.TypeOfStore type = Reviews.GetCurrentStoreType();
-            if (type == Reviews.TypeOfStore.No)
+            if (type == Reviews.TypeOfStore.None)
             {
                 string url = Localization.GetLocalizedText("#developer_website");
                 if (!WebBuild())

@@ -1,0 +1,49 @@
+// Stand-in for 2D Toolkit (tk2d, global namespace): tk2dSpriteAnimator, tk2dSpriteAnimationClip, tk2dSystem,
+// tk2dSpriteCollectionData. Animators keep the clip they play (it has no frames here); collections are blank.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class tk2dSpriteAnimator : Behaviour
+{
+    public tk2dSpriteAnimationClip CurrentClip { get; private set; }
+    /// <summary>True from Play until Stop: a clip without frames never ends by itself.</summary>
+    public bool Playing { get; private set; }
+
+    public void Play(string name)
+    {
+        CurrentClip = new tk2dSpriteAnimationClip { name = name };
+        Playing = true;
+    }
+    public void Play() => Playing = true;
+    public void Stop() => Playing = false;
+    public void StopAndResetFrame() => Playing = false;
+    public bool IsPlaying(string name) => Playing && CurrentClip != null && CurrentClip.name == name;
+}
+
+public class tk2dSpriteAnimationClip
+{
+    public string name;
+}
+
+public class tk2dSpriteCollectionData : Object
+{
+    readonly Dictionary<string, int> _ids = new Dictionary<string, int>();
+
+    /// <summary>Every name has an id here (the order in which names were first asked for).</summary>
+    public int GetSpriteIdByName(string name)
+    {
+        if (!_ids.TryGetValue(name, out var id)) _ids[name] = id = _ids.Count;
+        return id;
+    }
+}
+
+public static class tk2dSystem
+{
+    /// <summary>A blank resource of the type asked (a sprite collection with no sprites drawn).</summary>
+    public static T LoadResourceByName<T>(string name) where T : Object
+    {
+        var resource = (T)System.Activator.CreateInstance(typeof(T), true);
+        resource.name = name;
+        return resource;
+    }
+}
