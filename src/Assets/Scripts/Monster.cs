@@ -237,7 +237,7 @@ namespace Assets.Scripts
 
             if (_magicShieldTimeLeft > 0f)
             {
-                Effect.AddEffect(_transform.position, Vector3.one, Effect.TypeOfEffect.Part_magic, false, Vector2.zero, -35, -25);
+                AddEffect(Effect.TypeOfEffect.Part_magic);
                 return StateAfterDamage.Ignored;
             }
 
@@ -393,7 +393,8 @@ namespace Assets.Scripts
             {
                 DealFreeze(spell.Freeze);
             }
-            StateAfterDamage state = DealDamage(firstHit ? spell.Damage : spell.Penetration, spell.TypeOfSpell, spell.Unfreeze);
+            // A penetrating projectile deals its penetration damage to the monsters after the first one
+            StateAfterDamage state = DealDamage(firstHit || !spell.Projectile ? spell.Damage : spell.Penetration, spell.TypeOfSpell, spell.Unfreeze);
             if (state != StateAfterDamage.Killed && spell.Push > 0f)
             {
                 _pushSpeed = spell.Push * (LevelGeneration.LevelFeatureBonusImmuneAir < 1f ? UltimateSpells.WindflawImmunePullKoef : 1f);
@@ -443,7 +444,7 @@ namespace Assets.Scripts
             if (_freezeTime > 0f)
             {
                 _freezeTime = 0f;
-                Effect.AddEffect(_transform.position, Vector3.one, Effect.TypeOfEffect.Part_unfreeze, false, Vector2.zero, -35, -25);
+                AddEffect(Effect.TypeOfEffect.Part_unfreeze);
                 ChangeColor();
             }
         }
@@ -452,8 +453,7 @@ namespace Assets.Scripts
         {
             SpellChargesCooldown = SpellChargesMaxCooldown;
             bool banshee = SpellType == MonsterSpell.SpellType.BansheeDodge;
-            Effect.AddEffect(_transform.position, Vector3.one, banshee ? Effect.TypeOfEffect.Effect_banshee_dodge : Effect.TypeOfEffect.Effect_ghost_dodge,
-                false, Vector2.zero, -35, -25);
+            AddEffect(banshee ? Effect.TypeOfEffect.Effect_banshee_dodge : Effect.TypeOfEffect.Effect_ghost_dodge);
             float direction = _transform.position.x >= spellX ? 1f : -1f; // away from the spell
             _transform.position += new Vector3(direction * (banshee ? BansheeDodgeDistance : GhostDodgeDistance), 0f, 0f);
         }
@@ -576,22 +576,16 @@ namespace Assets.Scripts
             switch (MonsterType)
             {
                 case TypeOfMonster.Boss_skull:
-                    return new[] { Effect.TypeOfEffect.Part_boss_skull_left, Effect.TypeOfEffect.Part_boss_skull_right, Effect.TypeOfEffect.Part_boss_skull_down,
-                                   Effect.TypeOfEffect.Part_boss_skull_back, Effect.TypeOfEffect.Explode_boss_skull };
+                    return new[] { Effect.TypeOfEffect.Part_boss_skull_left, Effect.TypeOfEffect.Part_boss_skull_right, Effect.TypeOfEffect.Part_boss_skull_down, Effect.TypeOfEffect.Part_boss_skull_back, Effect.TypeOfEffect.Explode_boss_skull };
                 case TypeOfMonster.Boss_skeleton_twin_warrior:
-                    return new[] { Effect.TypeOfEffect.Part_boss_skeleton_twin_warrior_left, Effect.TypeOfEffect.Part_boss_skeleton_twin_warrior_right,
-                                   Effect.TypeOfEffect.Part_boss_skeleton_twin_warrior_back, Effect.TypeOfEffect.Part_boss_skeleton_twin_warrior_head };
+                    return new[] { Effect.TypeOfEffect.Part_boss_skeleton_twin_warrior_left, Effect.TypeOfEffect.Part_boss_skeleton_twin_warrior_right, Effect.TypeOfEffect.Part_boss_skeleton_twin_warrior_back, Effect.TypeOfEffect.Part_boss_skeleton_twin_warrior_head };
                 case TypeOfMonster.Boss_skeleton_twin_mage:
-                    return new[] { Effect.TypeOfEffect.Part_boss_skeleton_twin_mage_left, Effect.TypeOfEffect.Part_boss_skeleton_twin_mage_right,
-                                   Effect.TypeOfEffect.Part_boss_skeleton_twin_mage_back, Effect.TypeOfEffect.Part_boss_skeleton_twin_mage_death };
+                    return new[] { Effect.TypeOfEffect.Part_boss_skeleton_twin_mage_left, Effect.TypeOfEffect.Part_boss_skeleton_twin_mage_right, Effect.TypeOfEffect.Part_boss_skeleton_twin_mage_back, Effect.TypeOfEffect.Part_boss_skeleton_twin_mage_death };
                 case TypeOfMonster.Boss_bone_wall:
                     return new[] { Effect.TypeOfEffect.Destroy_boss_bone_wall, Effect.TypeOfEffect.Part_skull, Effect.TypeOfEffect.Part_bone, Effect.TypeOfEffect.Part_rib };
                 case TypeOfMonster.Boss_bone_lord:
-                    return new[] { Effect.TypeOfEffect.Part_boss_bone_lord_left, Effect.TypeOfEffect.Part_boss_bone_lord_right,
-                                   Effect.TypeOfEffect.Part_boss_bone_lord_back, Effect.TypeOfEffect.Explode_boss_bone_lord };
+                    return new[] { Effect.TypeOfEffect.Part_boss_bone_lord_left, Effect.TypeOfEffect.Part_boss_bone_lord_right, Effect.TypeOfEffect.Part_boss_bone_lord_back, Effect.TypeOfEffect.Explode_boss_bone_lord };
                 case TypeOfMonster.Boss_vampire_antient:
-                    return new[] { Effect.TypeOfEffect.Part_vampire_head, Effect.TypeOfEffect.Part_vampire_flesh_big, Effect.TypeOfEffect.Part_vampire_flesh_big,
-                                   Effect.TypeOfEffect.Part_vampire_flesh_small, Effect.TypeOfEffect.Part_vampire_flesh_small };
                 case TypeOfMonster.Vampire_common:
                     return new[] { Effect.TypeOfEffect.Part_vampire_head, Effect.TypeOfEffect.Part_vampire_flesh_big, Effect.TypeOfEffect.Part_vampire_flesh_small };
                 case TypeOfMonster.Ooze_skull:
@@ -783,9 +777,9 @@ namespace Assets.Scripts
             switch (SpellType)
             {
                 case MonsterSpell.SpellType.TeleportPurple:
-                    Effect.AddEffect(_transform.position, Vector3.one, Effect.TypeOfEffect.Effect_teleport, false, Vector2.zero, -35, -25);
+                    AddEffect(Effect.TypeOfEffect.Effect_teleport);
                     _transform.position = new Vector3(RandomFieldPosition().x, _transform.position.y, _transform.position.z);
-                    Effect.AddEffect(_transform.position, Vector3.one, Effect.TypeOfEffect.Effect_teleport, false, Vector2.zero, -35, -25);
+                    AddEffect(Effect.TypeOfEffect.Effect_teleport);
                     break;
                 case MonsterSpell.SpellType.SummonSkullRed:
                 case MonsterSpell.SpellType.SummonSkullEliteRed:
@@ -812,7 +806,7 @@ namespace Assets.Scripts
                 case MonsterSpell.SpellType.SummonSkeletonWarriorOnFieldBySkull:
                 case MonsterSpell.SpellType.SummonSkeletonWarriorOnFieldByMage:
                 case MonsterSpell.SpellType.WallSummonSkeletons:
-                    Effect.AddEffect(_transform.position, Vector3.one, Effect.TypeOfEffect.Part_casting_medium, false, Vector2.zero, -35, -25);
+                    AddEffect(Effect.TypeOfEffect.Part_casting_medium);
                     Summon(TypeOfMonster.Summoned_skeleton_runner, RandomFieldPosition());
                     break;
                 case MonsterSpell.SpellType.BattlecryCallHeavySkeleton:
@@ -828,16 +822,14 @@ namespace Assets.Scripts
                     }
                     break;
                 case MonsterSpell.SpellType.VampireCommonTransformToBat:
-                    ChangeForm(BatSpeedScale, "bat", MonsterSpell.SpellType.VampireCommonTransformToVampire);
+                case MonsterSpell.SpellType.MinionVampireCommonTransformToBat:
+                    ChangeForm(BatSpeedScale, "bat", SpellType == MonsterSpell.SpellType.VampireCommonTransformToBat ?
+                        MonsterSpell.SpellType.VampireCommonTransformToVampire : MonsterSpell.SpellType.MinionVampireCommonTransformToVampire);
                     break;
                 case MonsterSpell.SpellType.VampireCommonTransformToVampire:
-                    ChangeForm(1f, "move", MonsterSpell.SpellType.VampireCommonTransformToBat);
-                    break;
-                case MonsterSpell.SpellType.MinionVampireCommonTransformToBat:
-                    ChangeForm(BatSpeedScale, "bat", MonsterSpell.SpellType.MinionVampireCommonTransformToVampire);
-                    break;
                 case MonsterSpell.SpellType.MinionVampireCommonTransformToVampire:
-                    ChangeForm(1f, "move", MonsterSpell.SpellType.MinionVampireCommonTransformToBat);
+                    ChangeForm(1f, "move", SpellType == MonsterSpell.SpellType.VampireCommonTransformToVampire ?
+                        MonsterSpell.SpellType.VampireCommonTransformToBat : MonsterSpell.SpellType.MinionVampireCommonTransformToBat);
                     break;
                 case MonsterSpell.SpellType.SummonBatBloody:
                     Summon(TypeOfMonster.Vampire_common, (Vector2)_transform.position + new Vector2(Random.Range(-0.5f, 0.5f), -ThrowShiftY));
@@ -913,7 +905,7 @@ namespace Assets.Scripts
 
         private void ChangeForm(float speedScale, string animation, MonsterSpell.SpellType nextSpell)
         {
-            Effect.AddEffect(_transform.position, Vector3.one, Effect.TypeOfEffect.Part_blink, false, Vector2.zero, -35, -25);
+            AddEffect(Effect.TypeOfEffect.Part_blink);
             _formSpeedScale = speedScale;
             MainAnimation = animation;
             SpellType = nextSpell;
@@ -931,7 +923,7 @@ namespace Assets.Scripts
 
         private bool IsBoss()
         {
-            return Class != null && System.Array.IndexOf(Class, MonsterClassification.MonsterClass.Boss) >= 0;
+            return System.Array.IndexOf(Class, MonsterClassification.MonsterClass.Boss) >= 0;
         }
 
         private void ShowMagicShield(bool show)
@@ -941,6 +933,11 @@ namespace Assets.Scripts
             {
                 shield.gameObject.SetActive(show);
             }
+        }
+
+        private void AddEffect(Effect.TypeOfEffect effect)
+        {
+            Effect.AddEffect(_transform.position, Vector3.one, effect, false, Vector2.zero, -35, -25);
         }
 
         private void PlayAnimation(string animation)
