@@ -225,6 +225,7 @@ namespace UnityEngine
             if (type == typeof(Vector4)) { var f = Floats(text, 4, 4); return new Vector4(f[0], f[1], f[2], f[3]); }
             if (type == typeof(Color)) { var f = Floats(text, 3, 4); return new Color(f[0], f[1], f[2], f.Length > 3 ? f[3] : 1f); }
             if (type == typeof(Rect)) { var f = Floats(text, 4, 4); return new Rect(f[0], f[1], f[2], f[3]); }
+            if (typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type)) return Resources.Load(text, type); // an asset by its path
             if (type.IsArray)
             {
                 var items = Items(text, type.GetElementType());

@@ -68,7 +68,7 @@ namespace Assets.Scripts
         public float AttackDamage;                              // damage to the fort's wall
         public int Gold;                                        // gold for the kill before the level's scales
         public float Lifetime;                                  // while above 0 the monster is still arriving (thrown, summoned): the wall and the borders ignore it
-        public float[] WalkingParameters = { 0f };              // [0] speed down the screen in percent of its height per second, [1] sway amplitude (world units), [2] sway frequency (Hz)
+        public float[] WalkingParameters = { 0f };              // [0] speed down the screen in world units per second, [1] sway amplitude (world units), [2] sway frequency (Hz)
         public MonsterSpell.SpellType SpellType;
         public float SpellChargesMaxCooldown;
         public float SpellChargesCooldown;
@@ -194,8 +194,7 @@ namespace Assets.Scripts
         // Called by LevelGeneration right after the monster is made: the level's features and upgrades apply here
         public void Spawn(bool moveInGroup)
         {
-            float screenHeight = Camera.main.ScreenToWorldPoint(new Vector3(0f, GameScreen.Height(), 0f)).y - Camera.main.ScreenToWorldPoint(Vector3.zero).y;
-            _speedScale = LevelGeneration.LevelFeatureBonusSpeed * screenHeight / 100f;
+            _speedScale = LevelGeneration.LevelFeatureBonusSpeed;
             _swayTime = 0f;
             if (!moveInGroup)
             {
