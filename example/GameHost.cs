@@ -105,6 +105,15 @@ public static class GameHost
             else
                 throw new ArgumentException("not a number, an upgrade or a castle skin: " + argument);
         }
+        // where prefabs.txt gives the prefab's buttons that action and argument, they lend the laid one what it lacks:
+        // the upgrade a tree cell requires, and their blocked state (a tap on blocked buttons does nothing)
+        var prefabButtons = Object.FindObjectsOfType<GuiSprite>().Where(sprite => sprite != button && sprite.ButtonAction == action &&
+            sprite.IntVariable == button.IntVariable && sprite.Upgrade == button.Upgrade && sprite.CastleSkin == button.CastleSkin).ToList();
+        if (prefabButtons.Count > 0)
+        {
+            button.UpgradeRequired = prefabButtons[0].UpgradeRequired;
+            button.ButtonBlocked = prefabButtons.All(sprite => sprite.ButtonBlocked);
+        }
 
         Frames(1);
         Tap(0.5f, 0.5f);
