@@ -65,9 +65,11 @@ public static class GameHost
         Touch(x, y, false);
     }
 
-    public static void Swipe(float x1, float y1, float x2, float y2)
+    // hold: seconds the touch stays at the start before the drag (a held fireball becomes a pyroblast)
+    public static void Swipe(float x1, float y1, float x2, float y2, float hold = 0f)
     {
         Touch(x1, y1, true);
+        Wait(hold);
         for (int i = 1; i <= SwipeFrames; i++)
         {
             float part = (float) i / SwipeFrames;
@@ -82,9 +84,17 @@ public static class GameHost
         Frames(1);
     }
 
-    // The prefab's button is blank here: a button with that action is laid over the whole screen for one tap
+    private static GuiSprite _laidButton;
+
+    // The prefab's button is blank here: a button with that action is laid over the whole screen for one tap; then it is
+    // put out of reach and kept until the next press, so that what the tap started on it (a coroutine) goes on
     public static void Press(GuiSprite.ButtonActions action, string argument = null)
     {
+        if (_laidButton != null)
+        {
+            Object.Destroy(_laidButton.gameObject);
+        }
+
         var button = new GameObject("Button_" + action).AddComponent<GuiSprite>();
         button.ButtonAction = action;
         button.ColliderXByWidth = 0.5f;
@@ -107,7 +117,7 @@ public static class GameHost
         }
         // where prefabs.txt gives the prefab's buttons that action and argument, they lend the laid one what it lacks:
         // the upgrade a tree cell requires, and their blocked state (a tap on blocked buttons does nothing)
-        var prefabButtons = Object.FindObjectsOfType<GuiSprite>().Where(sprite => sprite != button && sprite.ButtonAction == action &&
+        var prefabButtons = Object.FindObjectsOfType<GuiSprite>().Where(sprite => sprite != button && sprite != _laidButton && sprite.ButtonAction == action &&
             sprite.IntVariable == button.IntVariable && sprite.Upgrade == button.Upgrade && sprite.CastleSkin == button.CastleSkin).ToList();
         if (prefabButtons.Count > 0)
         {
@@ -117,8 +127,8 @@ public static class GameHost
 
         Frames(1);
         Tap(0.5f, 0.5f);
-        Object.Destroy(button.gameObject);
-        Frames(1);
+        button.ColliderXByWidth = -1f;
+        _laidButton = button;
     }
 
     // The texts of every active TextMesh, from the top of the screen down

@@ -1,5 +1,5 @@
 // Starts Wizard Swipe on the engine stand-in and plays it from standard input, one command a line:
-//   wait SECONDS | tap X Y | swipe X1 Y1 X2 Y2 | key NAME | press ACTION [ARG] | screen
+//   wait SECONDS | tap X Y | swipe X1 Y1 X2 Y2 [HOLD] | key NAME | press ACTION [ARG] | screen
 // X and Y are fractions (0..1) of the screen from its bottom left corner. End of input or quitting ends it.
 using System;
 using System.Globalization;
@@ -43,7 +43,7 @@ public static class Program
                 GameHost.Tap(Number(words[1]), Number(words[2]));
                 break;
             case "swipe":
-                GameHost.Swipe(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]));
+                GameHost.Swipe(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]), words.Length > 5 ? Number(words[5]) : 0f);
                 break;
             case "key":
                 GameHost.Key((KeyCode) Enum.Parse(typeof(KeyCode), words[1], true));
