@@ -44,6 +44,22 @@ public abstract class GameTest : IDisposable
         GameHost.Tap(0.5f, 0.5f);
     }
 
+    // A game saved as Save.WriteOnDisk leaves it: gold, sound and music on, one level per progress value (the last one open)
+    protected static void SavedGame(long gold, params int[] levelProgress)
+    {
+        PlayerPrefs.SetInt(Save.PlayerPrefsFirstGame, Save.NotFirstGameConst);
+        PlayerPrefs.SetInt(Save.PlayerPrefsSaveVersion, 4);
+        PlayerPrefs.SetString(Save.PlayerPrefsGold, gold.ToString());
+        PlayerPrefs.SetFloat(Save.PlayerPrefsSoundVolume, 1f);
+        PlayerPrefs.SetFloat(Save.PlayerPrefsMusicVolume, 1f);
+        PlayerPrefs.SetInt(Save.PlayerPrefsUnlockedLevels, levelProgress.Length);
+        PlayerPrefs.SetInt(Save.PlayerPrefsLastLevel, levelProgress.Length - 1);
+        for (int i = 0; i < levelProgress.Length; i++)
+        {
+            PlayerPrefs.SetInt(Save.PlayerPrefsLevelProgress + i, levelProgress[i]);
+        }
+    }
+
     protected static void ResetStatics()
     {
         foreach (var type in typeof(Main).Assembly.GetTypes().Where(type => !type.Name.StartsWith("<") && !type.ContainsGenericParameters))

@@ -14,12 +14,7 @@ public class LevelTests : GameTest
     // A saved game with the levels before `level` completed, opened on the map, then that level started
     private static void StartLevel(int level, int magicDamage = 0)
     {
-        PlayerPrefs.SetInt(Save.PlayerPrefsFirstGame, Save.NotFirstGameConst);
-        PlayerPrefs.SetInt(Save.PlayerPrefsSaveVersion, 4);
-        PlayerPrefs.SetInt(Save.PlayerPrefsUnlockedLevels, level + 1);
-        PlayerPrefs.SetInt(Save.PlayerPrefsLastLevel, level);
-        for (int i = 0; i <= level; i++)
-            PlayerPrefs.SetInt(Save.PlayerPrefsLevelProgress + i, i < level ? 4 : 0);
+        SavedGame(0, Enumerable.Range(0, level + 1).Select(i => i < level ? 4 : 0).ToArray());
         PlayerPrefs.SetInt(Save.PlayerPrefsUpgradeProgress + Upgrades.UpgradeType.Magic_damage, magicDamage);
         StartGameAndTap();
         GameHost.Press(Action.SelectLevelOnMap, level.ToString());

@@ -12,18 +12,6 @@ public class MenuTests : GameTest
 {
     private const string Thin = "\u2009"; // the game's thousands separator
 
-    // A saved game: one level per progress value (0..7, objectives as bits 4-2-1), the last one open, and gold
-    private static void SavedGame(long gold, params int[] levelProgress)
-    {
-        PlayerPrefs.SetInt(Save.PlayerPrefsFirstGame, Save.NotFirstGameConst);
-        PlayerPrefs.SetInt(Save.PlayerPrefsSaveVersion, 4);
-        PlayerPrefs.SetString(Save.PlayerPrefsGold, gold.ToString());
-        PlayerPrefs.SetInt(Save.PlayerPrefsUnlockedLevels, levelProgress.Length);
-        PlayerPrefs.SetInt(Save.PlayerPrefsLastLevel, levelProgress.Length - 1);
-        for (int i = 0; i < levelProgress.Length; i++)
-            PlayerPrefs.SetInt(Save.PlayerPrefsLevelProgress + i, levelProgress[i]);
-    }
-
     private static string Text(GameObject gui, string path) => gui.transform.Find(path).GetComponent<TextMesh>().text;
 
     private static GuiSprite MapButton(int level) => Main.GuiLevelMap.transform.Find("Levels").Cast<Transform>()

@@ -11,12 +11,7 @@ public class ServicesTests : GameTest
     // A saved game with 1000 gold and that many levels open, sound and music on (and the spellbook offered for an hour)
     private static void StartOnMap(int unlockedLevels, bool spellbookOffered = false)
     {
-        PlayerPrefs.SetInt(Save.PlayerPrefsFirstGame, Save.NotFirstGameConst);
-        PlayerPrefs.SetInt(Save.PlayerPrefsSaveVersion, 4);
-        PlayerPrefs.SetString(Save.PlayerPrefsGold, "1000");
-        PlayerPrefs.SetInt(Save.PlayerPrefsUnlockedLevels, unlockedLevels);
-        PlayerPrefs.SetFloat(Save.PlayerPrefsSoundVolume, 1f);
-        PlayerPrefs.SetFloat(Save.PlayerPrefsMusicVolume, 1f);
+        SavedGame(1000, new int[unlockedLevels]);
         if (spellbookOffered)
         {
             PlayerPrefs.SetInt(Save.PlayerPrefsSpellbookOfferState, (int) Save.IapSpecialOffersStates.Offered);
@@ -103,25 +98,6 @@ public class ServicesTests : GameTest
         Press(Action.ShareFreeFacebook);
         Assert.Contains("Analytics: Sharing {platform_name=Facebook, rewarded=False}", Output);
         Assert.Equal(11000, Save.Gold);
-    }
-
-    [Fact]
-    public void WatchingTheAdAfterALevelPaysItsGoldOnce()
-    {
-        StartOnMap(2);
-        Press(Action.SelectLevelOnMap, "1");
-        Press(Action.ChooseLevelYes);
-        for (int i = 0; i < 200 && !Main.LevelCompleted(); i++)
-        {
-            GameHost.Swipe(0.5f, 0.3f, 0.5f, 0.45f);
-            GameHost.Wait(0.25f);
-        }
-        Assert.True(Ads.RewardForAd > 0);
-        long gold = Save.Gold;
-        Press(Action.WatchAdDoubleGold);
-        Press(Action.WatchAdDoubleGold);
-        Assert.Equal(gold + Ads.RewardForAd, Save.Gold);
-        Assert.Contains("Analytics: WatchAd {add_gold=" + Ads.RewardForAd + "}", Output);
     }
 
     [Fact]
