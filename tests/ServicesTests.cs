@@ -81,7 +81,7 @@ public class ServicesTests : GameTest
     {
         StartOnMap(2);
         Press(Action.TabBank);
-        GameHost.Tap(0.75f, 0.7f); // the first share button: Facebook
+        Press(Action.ShareFacebook);
         Assert.Contains("OpenURL: https://www.facebook.com/sharer/sharer.php?u=http://studio-games.example/games/wizard-swipe.html", Output);
         Assert.Equal(6000, Save.Gold);
         GameHost.Wait(1f); // the bank opens again: Facebook among the free ones
@@ -89,7 +89,7 @@ public class ServicesTests : GameTest
         Assert.Equal(new[] {"ShareFreeFacebook"}, BankSegment(3));
         Assert.Contains("You received 5\u2009000 gold!", GameHost.ScreenText());
 
-        GameHost.Tap(0.75f, 0.7f); // Twitter is the first one now: its app, then its web page
+        Press(Action.ShareTwitter); // its app, then its web page
         GameHost.Wait(1.5f);
         Assert.Contains("OpenURL: twitter://post?message=I%20defend%20my%20fort", Output);
         Assert.Contains("OpenURL: https://twitter.com/intent/tweet?text=I%20defend%20my%20fort", Output);
