@@ -9,7 +9,6 @@ namespace UnityEngine.Advertisements
     public class ShowOptions
     {
         public Action<ShowResult> resultCallback { get; set; }
-        public string gamerSid { get; set; }
     }
 
     public static class Advertisement
@@ -18,12 +17,7 @@ namespace UnityEngine.Advertisements
         public static bool isInitialized { get; internal set; }
 
         public static void Initialize(string gameId, bool testMode) => isInitialized = true;
-        public static bool IsReady() => isInitialized;
         public static bool IsReady(string placementId) => isInitialized;
-
-        public static void Show() => Show(null, null);
-        public static void Show(string placementId) => Show(placementId, null);
-        public static void Show(ShowOptions options) => Show(null, options);
         public static void Show(string placementId, ShowOptions options) => options?.resultCallback?.Invoke(ShowResult.Finished);
     }
 }

@@ -11,8 +11,6 @@ namespace UnityEngine.Analytics
 
     public static class Analytics
     {
-        public static AnalyticsResult CustomEvent(string customEventName) => CustomEvent(customEventName, null);
-
         /// <summary>Prints "Analytics: name {k=v, ...}".</summary>
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {

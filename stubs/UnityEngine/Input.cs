@@ -21,9 +21,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) => button == 0 && _buttonDown;
         public static bool GetMouseButtonUp(int button) => button == 0 && _buttonUp;
-        public static bool GetMouseButton(int button) => button == 0 && _button;
         public static bool GetKeyDown(KeyCode key) => _keys.Contains(key);
-        public static bool GetKey(KeyCode key) => _keys.Contains(key);
         public static float GetAxis(string axisName) => Axes.TryGetValue(axisName, out var v) ? v : 0f;
 
         internal static void SetMouse(Vector2 position, bool down)

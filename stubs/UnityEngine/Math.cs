@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): math types Vector2, Vector3, Vector4, Quaternion, Color, Rect, Mathf, Random.
+// Stand-in for the Unity engine (UnityEngine): math types Vector2, Vector3, Quaternion, Color, Rect, Mathf, Random.
 using System;
 using System.Globalization;
 
@@ -57,12 +57,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
         public override int GetHashCode() => HashCode.Combine(x, y, z);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
-    }
-
-    public struct Vector4
-    {
-        public float x, y, z, w;
-        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
     }
 
     public struct Quaternion

@@ -55,13 +55,10 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public float time { get; set; }
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; time = 0f; }
-        public void Stop() { isPlaying = false; time = 0f; }
-        public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
         internal static void Advance(float unscaledDeltaTime)

@@ -222,7 +222,6 @@ namespace UnityEngine
             if (type == typeof(double)) return double.Parse(text, NumberStyles.Float, inv);
             if (type == typeof(Vector2)) { var f = Floats(text, 2, 2); return new Vector2(f[0], f[1]); }
             if (type == typeof(Vector3)) { var f = Floats(text, 3, 3); return new Vector3(f[0], f[1], f[2]); }
-            if (type == typeof(Vector4)) { var f = Floats(text, 4, 4); return new Vector4(f[0], f[1], f[2], f[3]); }
             if (type == typeof(Color)) { var f = Floats(text, 3, 4); return new Color(f[0], f[1], f[2], f.Length > 3 ? f[3] : 1f); }
             if (type == typeof(Rect)) { var f = Floats(text, 4, 4); return new Rect(f[0], f[1], f[2], f[3]); }
             if (typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type)) return Resources.Load(text, type); // an asset by its path

@@ -1,28 +1,15 @@
-// Stand-in for 2D Toolkit (tk2d, global namespace): tk2dSpriteAnimator, tk2dSpriteAnimationClip, tk2dSystem,
+// Stand-in for 2D Toolkit (tk2d, global namespace): tk2dSpriteAnimator, tk2dSystem,
 // tk2dSpriteCollectionData. Animators keep the clip they play (it has no frames here); collections are blank.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class tk2dSpriteAnimator : Behaviour
 {
-    public tk2dSpriteAnimationClip CurrentClip { get; private set; }
-    /// <summary>True from Play until Stop: a clip without frames never ends by itself.</summary>
-    public bool Playing { get; private set; }
+    string _clipName = "";
 
-    public void Play(string name)
-    {
-        CurrentClip = new tk2dSpriteAnimationClip { name = name };
-        Playing = true;
-    }
-    public void Play() => Playing = true;
-    public void Stop() => Playing = false;
-    public void StopAndResetFrame() => Playing = false;
-    public bool IsPlaying(string name) => Playing && CurrentClip != null && CurrentClip.name == name;
-}
-
-public class tk2dSpriteAnimationClip
-{
-    public string name;
+    public void Play(string name) => _clipName = name;
+    public void Play() { }
+    public void StopAndResetFrame() { }
 }
 
 public class tk2dSpriteCollectionData : Object
