@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): PlayerPrefs, kept in one text file (EngineHost.PlayerPrefsPath),
-// read when first used and written on every change. One key a line: type (i, f, s), key, value, tab-separated, escaped.
+// read when first used and written by Save and DeleteAll (the game saves after each batch of changes).
+// One key a line: type (i, f, s), key, value, tab-separated, escaped.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -23,7 +24,7 @@ namespace UnityEngine
         public static void DeleteAll() { Values.Clear(); Write(); }
         public static void Save() => Write();
 
-        static void Set(string key, object value) { Values[key] = value; Write(); }
+        static void Set(string key, object value) => Values[key] = value;
 
         internal static void Reload() => _values = null;
 
