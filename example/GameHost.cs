@@ -22,7 +22,6 @@ public static class GameHost
         EngineHost.SetScreen(ScreenWidth, ScreenHeight, ScreenDpi);
 
         var camera = new GameObject("Main Camera").AddComponent<Camera>();
-        camera.orthographic = true;
         camera.orthographicSize = ScreenHeight / 200f;
         camera.transform.position = new Vector3(0f, 0f, -10f);
 

@@ -227,7 +227,7 @@ namespace Assets.Scripts{
 		/// </summary>
 		public static double UpgradeEffect(UpgradeType upgradeType, int progress) {
 			double suggest = 0;
-			if(Main.GameState == Main.GameStates.MainMenu  &&  Main.CurrentLevel == 0) {
+			if(Main.GameState == Main.GameStates.Game  &&  Main.CurrentLevel == 0) {
 				progress = 0;
 			}
 

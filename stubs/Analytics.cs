@@ -6,8 +6,8 @@ using System.Linq;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
-    public enum Gender { Male, Female, Unknown }
+    public enum AnalyticsResult { Ok }
+    public enum Gender { Unknown }
 
     public static class Analytics
     {

@@ -220,25 +220,30 @@ public class LevelTests : GameTest
     {
         // level 3: monsters' health +50% and strength 1.25, "perfect aim"; magic damage +25%: frostblast and its splash 50 each
         StartLevel(3, 1);
-        var target = LevelGeneration.SpawnMonsterImmediately(Monster.TypeOfMonster.Skeleton_warrior, new Vector2(1.6f, 0.2f), true);
+        var weak = LevelGeneration.SpawnMonsterImmediately(Monster.TypeOfMonster.Skeleton_warrior, new Vector2(1.6f, 0.2f), true);
+        var target = LevelGeneration.SpawnMonsterImmediately(Monster.TypeOfMonster.Skeleton_warrior, new Vector2(1.6f, 0.5f), true);
         var other = LevelGeneration.SpawnMonsterImmediately(Monster.TypeOfMonster.Skeleton_warrior, new Vector2(-1.6f, 2f), true);
         Assert.Equal(225f, target.GetComponent<Monster>().Health);
+        weak.GetComponent<Monster>().Health = 1f;
         GameHost.Press(Action.SpellFrostblast); // thrown from the middle of the screen to the right
         GameHost.Wait(0.3f);
-        Assert.Equal(125f, target.GetComponent<Monster>().Health, 3);
+        // the hit kills the weak one before it could freeze, so it was no frozen monster shattered; the splash freezes the target
+        Assert.DoesNotContain(weak, Main.Monsters);
+        Assert.Equal(0, Main.ObjectiveFrozenMonstersKilled);
+        Assert.Equal(175f, target.GetComponent<Monster>().Health, 3);
 
         Vector3 targetFrom = target.transform.position, otherFrom = other.transform.position;
         GameHost.Wait(1f);
         Assert.Equal(0.3f * (otherFrom.y - other.transform.position.y), targetFrom.y - target.transform.position.y, 3);
 
-        // the fireballs (100 each) finish it: 10 x 1.75 gold; no spell has missed yet
+        // the fireballs (100 each) finish it: 10 x 1.75 gold for each warrior; no spell has missed yet
         for (int i = 0; i < 4 && Main.Monsters.Contains(target); i++)
         {
             ThrowAt(target, FortZone);
             GameHost.Wait(0.6f);
         }
         Assert.DoesNotContain(target, Main.Monsters);
-        Assert.Equal(18, Player.Gold);
+        Assert.Equal(36, Player.Gold);
         Assert.Equal(0, Main.ObjectivesCompleted[1]);
 
         // a fireball thrown back down leaves the field, is removed and fails "perfect aim"

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): the player loop (EngineHost, the host program's entry points),
-// messages found by reflection (Awake, Start, Update, FixedUpdate, LateUpdate, OnTrigger*2D, OnApplicationPause/Focus) and Time.
+// messages found by reflection (Awake, Start, Update, FixedUpdate, LateUpdate, OnTrigger*2D) and Time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,8 +32,6 @@ namespace UnityEngine
 
         public static void SetMouse(Vector2 screenPosition, bool leftButtonDown) => Input.SetMouse(screenPosition, leftButtonDown);
         public static void PressKey(KeyCode key) => Input.PendingKeys.Add(key);
-        public static void SetAxis(string axisName, float value) => Input.Axes[axisName] = value;
-        public static void SetTouches(Touch[] touches) => Input.PendingTouches = touches ?? new Touch[0];
 
         /// <summary>One whole frame: input, fixed steps (FixedUpdate, physics), Start, Update, coroutines, LateUpdate, destruction.</summary>
         public static void RunFrame(float deltaTime)
@@ -60,14 +58,6 @@ namespace UnityEngine
             Engine.RunCoroutines();
             Engine.Broadcast("LateUpdate");
             Engine.DestroyPending();
-        }
-
-        /// <summary>OnApplicationFocus(!paused) and OnApplicationPause(paused) to all active behaviours, in Unity's order.</summary>
-        public static void SendApplicationPause(bool paused)
-        {
-            if (paused) Engine.BroadcastAll("OnApplicationFocus", false);
-            Engine.BroadcastAll("OnApplicationPause", paused);
-            if (!paused) Engine.BroadcastAll("OnApplicationFocus", true);
         }
 
         public static bool QuitRequested { get; internal set; }
@@ -139,13 +129,6 @@ namespace UnityEngine
         {
             foreach (var b in Behaviours.ToArray())
                 if (b.started && Runs(b)) Send(b, message);
-        }
-
-        /// <summary>Sends a message with one argument to every running behaviour, started or not.</summary>
-        internal static void BroadcastAll(string message, object argument)
-        {
-            foreach (var b in Behaviours.ToArray())
-                if (Runs(b)) Send(b, message, argument);
         }
 
         internal static void RunCoroutines()

@@ -15,7 +15,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public Transform transform { get; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         public GameObject(string name, params Type[] components) : this(name, false)
         {
@@ -87,6 +86,7 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type, true);
             InitializeSerializedFields(c);
+            if (isPlaceholder) PrefabFile.ApplyDefaults(c);
             Attach(c);
             if (c is TextMesh && FindComponent(typeof(MeshRenderer)) is null) Attach(new MeshRenderer()); // TextMesh requires a MeshRenderer
             if (c is MonoBehaviour mb && InScene && activeInHierarchy) Engine.Awake(mb);

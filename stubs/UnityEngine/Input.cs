@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Input (mouse, touches, keys, axes as the host sets them), Touch, TouchPhase, KeyCode.
+// Stand-in for the Unity engine (UnityEngine): Input (the mouse and keys as the host sets them; no touches or axes), Touch, TouchPhase, KeyCode.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,20 +9,18 @@ namespace UnityEngine
         static Vector2 _pendingMouse;
         static bool _pendingButton;
         internal static readonly HashSet<KeyCode> PendingKeys = new HashSet<KeyCode>();
-        internal static Touch[] PendingTouches = new Touch[0];
-        internal static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
 
         static bool _button, _buttonDown, _buttonUp;
         static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; private set; }
-        public static Touch[] touches { get; private set; } = new Touch[0];
+        public static Touch[] touches { get; } = new Touch[0];
         public static int touchCount => touches.Length;
 
         public static bool GetMouseButtonDown(int button) => button == 0 && _buttonDown;
         public static bool GetMouseButtonUp(int button) => button == 0 && _buttonUp;
         public static bool GetKeyDown(KeyCode key) => _keys.Contains(key);
-        public static float GetAxis(string axisName) => Axes.TryGetValue(axisName, out var v) ? v : 0f;
+        public static float GetAxis(string axisName) => 0f;
 
         internal static void SetMouse(Vector2 position, bool down)
         {
@@ -39,7 +37,6 @@ namespace UnityEngine
             _keys.Clear();
             _keys.UnionWith(PendingKeys);
             PendingKeys.Clear();
-            touches = PendingTouches;
         }
 
         internal static void Clear()
@@ -48,8 +45,6 @@ namespace UnityEngine
             _pendingButton = _button = _buttonDown = _buttonUp = false;
             PendingKeys.Clear();
             _keys.Clear();
-            Axes.Clear();
-            PendingTouches = touches = new Touch[0];
             mousePosition = Vector3.zero;
         }
     }
@@ -61,11 +56,7 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Ended, Canceled }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
-    }
+    public enum KeyCode { Escape = 27, A = 97, C = 99, D = 100, F = 102, G = 103, H = 104, L = 108, P = 112, R = 114, U = 117, V = 118, W = 119, X = 120 }
 }

@@ -40,15 +40,6 @@ namespace UnityEngine
         }
 
         public static Object Instantiate(Object original) => Clone(original);
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            var copy = Clone(original);
-            var t = copy is GameObject g ? g.transform : ((Component)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
-        }
 
         /// <summary>The live components of type T on active scene objects.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object

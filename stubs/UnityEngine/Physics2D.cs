@@ -86,7 +86,6 @@ namespace UnityEngine
         internal static readonly List<Collider2D> All = new List<Collider2D>();
         protected Collider2D() { All.Add(this); }
 
-        public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
 
         internal Vector2 WorldCenter

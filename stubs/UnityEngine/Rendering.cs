@@ -20,9 +20,9 @@ namespace UnityEngine
         public float offsetZ { get; set; }
     }
 
-    public enum TextAlignment { Left, Center, Right }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum TextAlignment { }
+    public enum TextAnchor { }
+    public enum FontStyle { }
 
     public sealed class Font : Object { }
 

@@ -22,7 +22,6 @@ namespace UnityEngine
         static readonly Dictionary<(string, Type), Object> Cache = new Dictionary<(string, Type), Object>();
 
         public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         /// <summary>A text file as a TextAsset; else a prefab (untyped or GameObject); else a blank asset of the type asked.</summary>
         public static Object Load(string path, Type systemTypeInstance)
@@ -127,7 +126,27 @@ namespace UnityEngine
                 return;
             }
             var type = FindType(tokens[0]);
-            var component = target.FindComponent(type) ?? target.AddComponent(type);
+            SetMembers(target.FindComponent(type) ?? target.AddComponent(type), tokens);
+        }
+
+        // The "[*]" section: members that every component of a type gets when it is added to a blank placeholder
+        // (what blank art stands for), before a prefab's own line sets its values.
+        internal static void ApplyDefaults(Component component)
+        {
+            if (!Sections().TryGetValue("*", out var lines)) return;
+            foreach (var (number, text) in lines)
+            {
+                try
+                {
+                    var tokens = Tokenize(text);
+                    if (FindType(tokens[0]).IsInstanceOfType(component)) SetMembers(component, tokens);
+                }
+                catch (Exception e) { throw new PrefabFileException("prefabs.txt line " + number + " (" + text + "): " + e.Message, e); }
+            }
+        }
+
+        static void SetMembers(Component component, List<string> tokens)
+        {
             foreach (var token in tokens.Skip(1))
             {
                 int eq = token.IndexOf('=');

@@ -32,14 +32,13 @@ namespace UnityEngine
         public int height { get; set; }
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { Portrait, AutoRotation }
 
     public sealed class Camera : Behaviour
     {
         static readonly List<Camera> All = new List<Camera>();
         public Camera() { All.Add(this); }
 
-        public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
 
         /// <summary>The first enabled Camera on an active scene object.</summary>

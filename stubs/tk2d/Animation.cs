@@ -1,13 +1,11 @@
 // Stand-in for 2D Toolkit (tk2d, global namespace): tk2dSpriteAnimator, tk2dSystem,
-// tk2dSpriteCollectionData. Animators keep the clip they play (it has no frames here); collections are blank.
+// tk2dSpriteCollectionData. Animators play nothing (there are no frames here); collections are blank.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class tk2dSpriteAnimator : Behaviour
 {
-    string _clipName = "";
-
-    public void Play(string name) => _clipName = name;
+    public void Play(string name) { }
     public void Play() { }
     public void StopAndResetFrame() { }
 }

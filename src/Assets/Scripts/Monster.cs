@@ -370,30 +370,24 @@ namespace Assets.Scripts
                 return;
             }
 
-            // Spells cast in answer to a hit
-            if (CanCastSpell())
+            // A ghost dodges a hit
+            if (CanCastSpell() && (SpellType == MonsterSpell.SpellType.GhostDodge || SpellType == MonsterSpell.SpellType.BansheeDodge))
             {
-                if (SpellType == MonsterSpell.SpellType.MagicShield)
-                {
-                    CreateMagicShield();
-                }
-                else if (SpellType == MonsterSpell.SpellType.GhostDodge || SpellType == MonsterSpell.SpellType.BansheeDodge)
-                {
-                    Dodge(spell.transform.position.x);
-                    return;
-                }
+                Dodge(spell.transform.position.x);
+                return;
             }
 
             spell.RememberMonster(gameObject);
             bool firstHit = !spell.HitPerformed;
             spell.HitPerformed = true;
 
-            if (spell.Freeze > 0f)
+            // A penetrating projectile deals its penetration damage to the monsters after the first one
+            StateAfterDamage state = DealDamage(firstHit || !spell.Projectile ? spell.Damage : spell.Penetration, spell.TypeOfSpell, spell.Unfreeze);
+            // Damage first, then the freeze, as the splash does: a monster killed by the hit was not frozen
+            if (state != StateAfterDamage.Killed && spell.Freeze > 0f)
             {
                 DealFreeze(spell.Freeze);
             }
-            // A penetrating projectile deals its penetration damage to the monsters after the first one
-            StateAfterDamage state = DealDamage(firstHit || !spell.Projectile ? spell.Damage : spell.Penetration, spell.TypeOfSpell, spell.Unfreeze);
             if (state != StateAfterDamage.Killed && spell.Push > 0f)
             {
                 _pushSpeed = spell.Push * (LevelGeneration.LevelFeatureBonusImmuneAir < 1f ? UltimateSpells.WindflawImmunePullKoef : 1f);
@@ -780,7 +774,6 @@ namespace Assets.Scripts
                     _transform.position = new Vector3(RandomFieldPosition().x, _transform.position.y, _transform.position.z);
                     AddEffect(Effect.TypeOfEffect.Effect_teleport);
                     break;
-                case MonsterSpell.SpellType.SummonSkullRed:
                 case MonsterSpell.SpellType.SummonSkullEliteRed:
                     Throw(TypeOfMonster.Projectile_throwing_skull, 0f);
                     break;
@@ -795,12 +788,6 @@ namespace Assets.Scripts
                     break;
                 case MonsterSpell.SpellType.ThrowAxeBurst:
                     ThrowBurst(TypeOfMonster.Projectile_throwing_axe);
-                    break;
-                case MonsterSpell.SpellType.SummonSkeletonWarrior:
-                    Summon(TypeOfMonster.Skeleton_warrior, (Vector2)_transform.position + new Vector2(Random.Range(-0.5f, 0.5f), -ThrowShiftY));
-                    break;
-                case MonsterSpell.SpellType.SummonOozeSlime:
-                    Summon(TypeOfMonster.Ooze_skull, (Vector2)_transform.position + new Vector2(Random.Range(-0.5f, 0.5f), -ThrowShiftY));
                     break;
                 case MonsterSpell.SpellType.SummonSkeletonWarriorOnFieldBySkull:
                 case MonsterSpell.SpellType.SummonSkeletonWarriorOnFieldByMage:
@@ -821,14 +808,10 @@ namespace Assets.Scripts
                     }
                     break;
                 case MonsterSpell.SpellType.VampireCommonTransformToBat:
-                case MonsterSpell.SpellType.MinionVampireCommonTransformToBat:
-                    ChangeForm(BatSpeedScale, "bat", SpellType == MonsterSpell.SpellType.VampireCommonTransformToBat ?
-                        MonsterSpell.SpellType.VampireCommonTransformToVampire : MonsterSpell.SpellType.MinionVampireCommonTransformToVampire);
+                    ChangeForm(BatSpeedScale, "bat", MonsterSpell.SpellType.VampireCommonTransformToVampire);
                     break;
                 case MonsterSpell.SpellType.VampireCommonTransformToVampire:
-                case MonsterSpell.SpellType.MinionVampireCommonTransformToVampire:
-                    ChangeForm(1f, "move", SpellType == MonsterSpell.SpellType.VampireCommonTransformToVampire ?
-                        MonsterSpell.SpellType.VampireCommonTransformToBat : MonsterSpell.SpellType.MinionVampireCommonTransformToBat);
+                    ChangeForm(1f, "move", MonsterSpell.SpellType.VampireCommonTransformToBat);
                     break;
                 case MonsterSpell.SpellType.SummonBatBloody:
                     Summon(TypeOfMonster.Vampire_common, (Vector2)_transform.position + new Vector2(Random.Range(-0.5f, 0.5f), -ThrowShiftY));
