@@ -91,6 +91,53 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void TheGiantSkullComesDownThrowsSkullsAndItsDeathWinsTheBossLevel()
+    {
+        PlayerPrefs.SetInt(Save.PlayerPrefsUpgradeProgress + Upgrades.UpgradeType.Max_health, 10); // the fort's health +100
+        StartLevel(5, 4); // level 5: "Defeat the boss", who comes in its last wave; magic damage +100%
+        GameObject boss = null;
+        for (int i = 0; i < 2000 && boss == null; i++)
+        {
+            LevelGeneration.LevelWaveTime = 0.001f; // the waves before the boss run out at once
+            GameHost.Frames(1);
+            boss = Main.Monsters.FirstOrDefault(monster => monster.GetComponent<Monster>().MonsterType == Monster.TypeOfMonster.Boss_skull);
+        }
+        Assert.NotNull(boss);
+        float top = boss.transform.position.y;
+        GameHost.Wait(3f);
+        Assert.True(boss.transform.position.y < top - 0.3f);
+        Assert.Contains(Main.Monsters, monster => monster.GetComponent<Monster>().MonsterType == Monster.TypeOfMonster.Projectile_throwing_skull);
+
+        // the fireballs go at the lowest monster: the skulls first, then the boss
+        for (int i = 0; i < 600 && !Main.LevelCompleted(); i++)
+        {
+            if (Lowest() != null) ThrowAt(Lowest(), FortZone);
+            GameHost.Wait(0.15f);
+        }
+        Assert.Equal("Victory!", Title());
+        Assert.Contains("Defeat the boss", GameHost.ScreenText());
+        Assert.True(Save.LevelProgress[5] >= 4); // its star: "Defeat the boss" completed
+    }
+
+    [Fact]
+    public void AGhostDodgesAFireballThrownAtItUntilItsSpellRecharges()
+    {
+        StartLevel(1);
+        var ghost = LevelGeneration.SpawnMonsterImmediately(Monster.TypeOfMonster.Ghost_wight, new Vector2(0f, 2.6f), true);
+        var monster = ghost.GetComponent<Monster>();
+        for (int i = 0; i < 300 && ghost.layer != 9; i++) GameHost.Frames(1); // spells pass through it until the dispel border
+        float x = ghost.transform.position.x;
+        ThrowAt(ghost, FortZone);
+        GameHost.Wait(0.6f);
+        Assert.Equal(monster.MaxHealth, monster.Health);
+        Assert.True(Mathf.Abs(ghost.transform.position.x - x) > 0.4f); // a 0.6 step aside, beside its sway
+
+        ThrowAt(ghost, FortZone); // its dodge is not ready again for 3 s
+        GameHost.Wait(0.6f);
+        Assert.True(monster.Health < monster.MaxHealth);
+    }
+
+    [Fact]
     public void MonstersReachingTheWallHurtItUntilTheFortFalls()
     {
         StartLevel(1);
