@@ -85,56 +85,87 @@ public static class GameHost
 
     private static GuiSprite _laidButton;
 
-    // The prefab's button is blank here: a button with that action is laid over the whole screen for one tap; then it is
-    // put out of reach and kept until the next press, so that what the tap started on it (a coroutine) goes on
+    // Taps the game's own button with that action (and ARG: its IntVariable, Upgrade or CastleSkin), as if it lay above
+    // the others over the whole screen. Where the game has buttons with that action but none with that argument, nothing
+    // is pressed. Where it has none (their prefab is blank here), a button with that action is laid over the screen for
+    // one tap; then it is put out of reach and kept until the next press, so that what the tap started on it goes on
     public static void Press(GuiSprite.ButtonActions action, string argument = null)
     {
-        if (_laidButton != null)
+        var previous = _laidButton;
+        if (previous != null)
         {
-            Object.Destroy(_laidButton.gameObject);
+            Object.Destroy(previous.gameObject);
+            _laidButton = null;
         }
 
-        var button = new GameObject("Button_" + action).AddComponent<GuiSprite>();
-        button.ButtonAction = action;
-        button.ColliderXByWidth = 0.5f;
-        button.ColliderXSizeByWidth = 1f;
-        button.ColliderYByHeight = 0.5f;
-        button.ColliderYSizeByHeight = 1f;
-        if (argument != null)
+        int number = 0;
+        var upgrade = Upgrades.UpgradeType.None;
+        var skin = default(Castle.CastleSkins);
+        if (argument != null && !int.TryParse(argument, NumberStyles.Integer, CultureInfo.InvariantCulture, out number) &&
+            !Enum.TryParse(argument, out upgrade) && !Enum.TryParse(argument, out skin))
         {
-            int number;
-            Upgrades.UpgradeType upgrade;
-            Castle.CastleSkins skin;
-            if (int.TryParse(argument, NumberStyles.Integer, CultureInfo.InvariantCulture, out number))
-                button.IntVariable = number;
-            else if (Enum.TryParse(argument, out upgrade))
-                button.Upgrade = upgrade;
-            else if (Enum.TryParse(argument, out skin))
-                button.CastleSkin = skin;
-            else
-                throw new ArgumentException("not a number, an upgrade or a castle skin: " + argument);
-        }
-        // where prefabs.txt gives the prefab's buttons that action and argument, they lend the laid one what it lacks:
-        // the upgrade a tree cell requires, and their blocked state (a tap on blocked buttons does nothing)
-        var prefabButtons = Object.FindObjectsOfType<GuiSprite>().Where(sprite => sprite != button && sprite != _laidButton && sprite.ButtonAction == action &&
-            sprite.IntVariable == button.IntVariable && sprite.Upgrade == button.Upgrade && sprite.CastleSkin == button.CastleSkin).ToList();
-        if (prefabButtons.Count > 0)
-        {
-            button.UpgradeRequired = prefabButtons[0].UpgradeRequired;
-            button.ButtonBlocked = prefabButtons.All(sprite => sprite.ButtonBlocked);
+            throw new ArgumentException("not a number, an upgrade or a castle skin: " + argument);
         }
 
-        Frames(1);
+        var buttons = Object.FindObjectsOfType<GuiSprite>().Where(sprite => sprite != previous && sprite.ButtonAction == action && Main.GuiButtons.Contains(sprite.gameObject)).ToList();
+        var button = buttons.Where(sprite => argument == null || (sprite.IntVariable == number && sprite.Upgrade == upgrade && sprite.CastleSkin == skin))
+            .OrderBy(sprite => !sprite.ButtonEnabled()).FirstOrDefault();
+        if (button == null && buttons.Count > 0)
+        {
+            throw new ArgumentException("no " + action + " " + argument + " button on the screen: nothing pressed");
+        }
+        if (button == null)
+        {
+            button = new GameObject("Button_" + action).AddComponent<GuiSprite>();
+            button.ButtonAction = action;
+            button.IntVariable = number;
+            button.Upgrade = upgrade;
+            button.CastleSkin = skin;
+            _laidButton = button;
+            Frames(1);
+        }
+
+        // for the tap, the button goes first among the game's buttons, its collider over the whole screen
+        float width = button.ColliderXSizeByWidth, height = button.ColliderYSizeByHeight;
+        int place = Main.GuiButtons.IndexOf(button.gameObject);
+        Main.GuiButtons.RemoveAt(place);
+        Main.GuiButtons.Insert(0, button.gameObject);
+        button.ColliderXSizeByWidth = button.ColliderYSizeByHeight = 1000f;
         Tap(0.5f, 0.5f);
-        button.ColliderXByWidth = -1f;
-        _laidButton = button;
+        button.ColliderXSizeByWidth = width;
+        button.ColliderYSizeByHeight = height;
+        if (Main.GuiButtons.IndexOf(button.gameObject) == 0)
+        {
+            Main.GuiButtons.RemoveAt(0);
+            Main.GuiButtons.Insert(Math.Min(place, Main.GuiButtons.Count), button.gameObject);
+        }
+        if (button == _laidButton)
+        {
+            button.ColliderXByWidth = -1000f;
+        }
     }
 
-    // The texts of every active TextMesh, from the top of the screen down
+    // What a player sees: the game's state (with the main menu's tab), the texts, and each monster with its health and
+    // where it stands, in the fractions of the screen that Tap and Swipe take
+    public static List<string> ScreenLines()
+    {
+        var lines = new List<string> {Main.GameState == Main.GameStates.MainMenu ? Main.GameState + " " + Main.MainMenuTab : Main.GameState.ToString()};
+        lines.AddRange(ScreenText());
+        foreach (var monsterObject in Main.Monsters.OrderByDescending(monsterObject => monsterObject.transform.position.y))
+        {
+            var monster = monsterObject.GetComponent<Monster>();
+            Vector3 position = Camera.main.WorldToScreenPoint(monsterObject.transform.position);
+            lines.Add(string.Format(CultureInfo.InvariantCulture, "{0} {1}/{2} at {3:0.00} {4:0.00}", monster.MonsterType,
+                Mathf.CeilToInt(monster.Health), Mathf.RoundToInt(monster.MaxHealth), position.x / ScreenWidth, position.y / ScreenHeight));
+        }
+        return lines;
+    }
+
+    // The texts of every active TextMesh that is not faded out, from the top of the screen down
     public static List<string> ScreenText()
     {
         return Object.FindObjectsOfType<TextMesh>()
-            .Where(textMesh => !string.IsNullOrWhiteSpace(textMesh.text))
+            .Where(textMesh => textMesh.color.a > 0f && !string.IsNullOrWhiteSpace(textMesh.text))
             .OrderByDescending(textMesh => Math.Round(textMesh.transform.position.y, 2))
             .ThenBy(textMesh => textMesh.transform.position.x)
             .Select(textMesh => textMesh.text.Replace('\n', ' '))

@@ -52,9 +52,9 @@ public static class Program
                 GameHost.Press((GuiSprite.ButtonActions) Enum.Parse(typeof(GuiSprite.ButtonActions), words[1], true), words.Length > 2 ? words[2] : null);
                 break;
             case "screen":
-                foreach (var text in GameHost.ScreenText())
+                foreach (var line in GameHost.ScreenLines())
                 {
-                    Console.WriteLine("  " + text);
+                    Console.WriteLine("  " + line);
                 }
                 break;
             default:

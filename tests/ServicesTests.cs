@@ -209,7 +209,7 @@ public class ServicesTests : GameTest
     {
         PlayerPrefs.SetInt(Save.PlayerPrefsGameRatedState, (int) rated);
         StartOnMap(unlockedLevels);
-        Press(Action.SelectLevelOnMap, "1"); // not while the level window is open
+        Press(Action.SelectLevelOnMap, (unlockedLevels - 2).ToString()); // a level the map shows; not while its window is open
         GameHost.Wait(0.5f);
         Assert.True(Main.GuiRateGameWindow == null);
         Press(Action.ChooseLevelNo);
