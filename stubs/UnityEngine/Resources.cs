@@ -81,7 +81,7 @@ namespace UnityEngine
                 foreach (var (number, text) in lines)
                 {
                     try { ApplyLine(prefab, text); }
-                    catch (Exception e) { throw new PrefabFileException("prefabs.txt line " + number + " (" + text.Trim() + "): " + e.Message, e); }
+                    catch (Exception e) { throw LineError(number, text, e); }
                 }
             return prefab;
         }
@@ -141,9 +141,12 @@ namespace UnityEngine
                     var tokens = Tokenize(text);
                     if (FindType(tokens[0]).IsInstanceOfType(component)) SetMembers(component, tokens);
                 }
-                catch (Exception e) { throw new PrefabFileException("prefabs.txt line " + number + " (" + text + "): " + e.Message, e); }
+                catch (Exception e) { throw LineError(number, text, e); }
             }
         }
+
+        static PrefabFileException LineError(int number, string text, Exception e) =>
+            new PrefabFileException("prefabs.txt line " + number + " (" + text.Trim() + "): " + e.Message, e);
 
         static void SetMembers(Component component, List<string> tokens)
         {
