@@ -48,6 +48,8 @@ public class StartTests : GameTest
         GameHost.Press(GuiSprite.ButtonActions.DialogQuitGameYes);
         GameHost.Press(GuiSprite.ButtonActions.DebugCheatUnlockLevels);
         GameHost.Press(GuiSprite.ButtonActions.SoundOnOff);
+        Assert.Equal(0, Save.Gold);
+        Save.Gold = 5000;
         GameHost.Press(GuiSprite.ButtonActions.TabUpgrade);
         GameHost.Press(GuiSprite.ButtonActions.SelectUpgrade, "Magic_damage");
         GameHost.Press(GuiSprite.ButtonActions.UpgradeYes);
@@ -68,6 +70,7 @@ public class StartTests : GameTest
         GameHost.Press(GuiSprite.ButtonActions.DialogResetProgressYes);
         StartGame();
         Assert.Equal(1, Save.UnlockedLevels);
+        Assert.Equal(0, Save.Gold);
         Assert.Equal(0, Save.UpgradeProgress[(int) Upgrades.UpgradeType.Magic_damage]);
         Assert.Equal(1f, Save.SoundVolume);
     }

@@ -285,7 +285,7 @@ namespace Assets.Scripts
             HistoryGold = 0;
             TimePlayedFromLastSave = 0;
             HistoryTimePlayed = 0;
-            Gold = 999999999;
+            Gold = 0;
 
             LastLevel = 0;
             UnlockedLevels = 1;
