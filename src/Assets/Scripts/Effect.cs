@@ -318,8 +318,8 @@ namespace Assets.Scripts
             Vector2 moveSpeed = new Vector2(0, 0);
             float gravityScale = 0;
             float rotationSpeed = 0;
-            float random1 = 0;
-            float random2 = 0;
+            float lifeMin = 0;
+            float lifeMax = 0;
             bool randomRotation = false;
             bool lightOn = true;
             bool useWallColor = false;
@@ -341,8 +341,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 1.75f;
-                            random2 = 2.25f;
+                            lifeMin = 1.75f;
+                            lifeMax = 2.25f;
                             lightOn = true;
                             useWallColor = true;
                             break;
@@ -353,8 +353,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 1.75f;
-                            random2 = 2.25f;
+                            lifeMin = 1.75f;
+                            lifeMax = 2.25f;
                             lightOn = true;
                             useWallColor = true;
                             break;
@@ -365,8 +365,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 1.75f;
-                            random2 = 2.25f;
+                            lifeMin = 1.75f;
+                            lifeMax = 2.25f;
                             lightOn = true;
                             useWallColor = true;
                             break;
@@ -377,8 +377,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 1.75f;
-                            random2 = 2.25f;
+                            lifeMin = 1.75f;
+                            lifeMax = 2.25f;
                             lightOn = true;
                             useWallColor = true;
                             break;
@@ -389,8 +389,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 1.75f;
-                            random2 = 2.25f;
+                            lifeMin = 1.75f;
+                            lifeMax = 2.25f;
                             lightOn = true;
                             useWallColor = true;
                             break;
@@ -401,8 +401,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.5f;
-                            random2 = 0.5f;
+                            lifeMin = 0.5f;
+                            lifeMax = 0.5f;
                             lightOn = false;
                             break;
                         }
@@ -412,8 +412,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.166666666666667f;
-                            random2 = 0.166666666666667f;
+                            lifeMin = 0.166666666666667f;
+                            lifeMax = 0.166666666666667f;
                             lightOn = true;
                             break;
                         }
@@ -423,8 +423,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.33f;
-                            random2 = 0.33f;
+                            lifeMin = 0.33f;
+                            lifeMax = 0.33f;
                             lightOn = true;
                             break;
                         }
@@ -434,8 +434,8 @@ namespace Assets.Scripts
                             moveSpeed = Vector2.zero;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.75f;
-                            random2 = 0.75f;
+                            lifeMin = 0.75f;
+                            lifeMax = 0.75f;
                             lightOn = true;
                             break;
                         }
@@ -445,8 +445,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.5f;
-                            random2 = 0.5f;
+                            lifeMin = 0.5f;
+                            lifeMax = 0.5f;
                             lightOn = false;
                             break;
                         }
@@ -456,8 +456,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.35f;
-                            random2 = 0.35f;
+                            lifeMin = 0.35f;
+                            lifeMax = 0.35f;
                             lightOn = false;
                             break;
                         }
@@ -467,8 +467,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.5f;
-                            random2 = 0.5f;
+                            lifeMin = 0.5f;
+                            lifeMax = 0.5f;
                             lightOn = false;
                             break;
                         }
@@ -478,8 +478,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.35f;
-                            random2 = 0.35f;
+                            lifeMin = 0.35f;
+                            lifeMax = 0.35f;
                             lightOn = false;
                             break;
                         }
@@ -489,8 +489,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.5f;
-                            random2 = 0.5f;
+                            lifeMin = 0.5f;
+                            lifeMax = 0.5f;
                             lightOn = false;
                             break;
                         }
@@ -500,8 +500,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.35f;
-                            random2 = 0.35f;
+                            lifeMin = 0.35f;
+                            lifeMax = 0.35f;
                             lightOn = false;
                             break;
                         }
@@ -511,8 +511,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.9f;
-                            random2 = 1.1f;
+                            lifeMin = 0.9f;
+                            lifeMax = 1.1f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -523,8 +523,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 1.2f;
-                            random2 = 1.2f;
+                            lifeMin = 1.2f;
+                            lifeMax = 1.2f;
                             lightOn = true;
                             break;
                         }
@@ -534,8 +534,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 1.2f;
-                            random2 = 1.2f;
+                            lifeMin = 1.2f;
+                            lifeMax = 1.2f;
                             lightOn = true;
                             break;
                         }
@@ -545,8 +545,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -557,8 +557,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -569,8 +569,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -581,8 +581,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.5f;
-                            random2 = 1f;
+                            lifeMin = 0.5f;
+                            lifeMax = 1f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -593,8 +593,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.5f;
-                            random2 = 1f;
+                            lifeMin = 0.5f;
+                            lifeMax = 1f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -605,8 +605,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 750f;
-                            random1 = 0.5f;
-                            random2 = 0.85f;
+                            lifeMin = 0.5f;
+                            lifeMax = 0.85f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -617,8 +617,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 750f;
-                            random1 = 0.5f;
-                            random2 = 0.85f;
+                            lifeMin = 0.5f;
+                            lifeMax = 0.85f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -629,8 +629,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -641,8 +641,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.5f;
-                            random2 = 1f;
+                            lifeMin = 0.5f;
+                            lifeMax = 1f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -653,8 +653,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.5f;
-                            random2 = 1f;
+                            lifeMin = 0.5f;
+                            lifeMax = 1f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -665,8 +665,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.5f;
-                            random2 = 0.55f;
+                            lifeMin = 0.5f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -677,8 +677,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 1500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -689,8 +689,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 400f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -701,8 +701,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 250f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -713,8 +713,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 750f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -725,8 +725,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 750f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -737,8 +737,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -749,8 +749,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.15f;
-                            random2 = 0.2f;
+                            lifeMin = 0.15f;
+                            lifeMax = 0.2f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -761,8 +761,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.9f;
-                            random2 = 1.1f;
+                            lifeMin = 0.9f;
+                            lifeMax = 1.1f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -773,8 +773,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             useWallColor = true;
@@ -786,8 +786,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             useWallColor = true;
@@ -799,8 +799,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.75f;
-                            random2 = 0.75f;
+                            lifeMin = 0.75f;
+                            lifeMax = 0.75f;
                             lightOn = false;
                             break;
                         }
@@ -810,8 +810,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 500f;
-                            random1 = 0.5f;
-                            random2 = 1.25f;
+                            lifeMin = 0.5f;
+                            lifeMax = 1.25f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -822,8 +822,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.6f;
-                            random2 = 0.6f;
+                            lifeMin = 0.6f;
+                            lifeMax = 0.6f;
                             lightOn = false;
                             break;
                         }
@@ -833,8 +833,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -845,8 +845,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -857,8 +857,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 400f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -869,8 +869,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 250f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -881,8 +881,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 350f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -893,8 +893,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 350f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -905,8 +905,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 350f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -917,8 +917,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 750f;
-                            random1 = 0.5f;
-                            random2 = 0.85f;
+                            lifeMin = 0.5f;
+                            lifeMax = 0.85f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -929,8 +929,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -941,8 +941,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 350f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -953,8 +953,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 350f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -965,8 +965,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 350f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -977,8 +977,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 350f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -989,8 +989,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 250f;
-                            random1 = 0.5f;
-                            random2 = 0.85f;
+                            lifeMin = 0.5f;
+                            lifeMax = 0.85f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -1001,8 +1001,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 250f;
-                            random1 = 0.5f;
-                            random2 = 0.85f;
+                            lifeMin = 0.5f;
+                            lifeMax = 0.85f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -1013,8 +1013,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.25f;
                             rotationSpeed = 350f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1025,8 +1025,8 @@ namespace Assets.Scripts
                             moveSpeed = new Vector2(0, 0);
                             gravityScale = 0f;
                             rotationSpeed = 30f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1037,8 +1037,8 @@ namespace Assets.Scripts
                             moveSpeed = new Vector2(0, 0.75f);
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 1.5f;
-                            random2 = 1.5f;
+                            lifeMin = 1.5f;
+                            lifeMax = 1.5f;
                             lightOn = true;
                             break;
                         }
@@ -1048,8 +1048,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -1060,8 +1060,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -1072,8 +1072,8 @@ namespace Assets.Scripts
                             moveSpeed = Vector2.zero;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             lightOn = false;
                             break;
                         }
@@ -1083,8 +1083,8 @@ namespace Assets.Scripts
                             moveSpeed = Vector2.zero;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 3f;
-                            random2 = 3f;
+                            lifeMin = 3f;
+                            lifeMax = 3f;
                             lightOn = true;
                             break;
                         }
@@ -1094,8 +1094,8 @@ namespace Assets.Scripts
                             moveSpeed = new Vector2(-0.1f, 0.01f);
                             gravityScale = 0f;
                             rotationSpeed = 4f;
-                            random1 = 4.5f;
-                            random2 = 4.5f;
+                            lifeMin = 4.5f;
+                            lifeMax = 4.5f;
                             lightOn = true;
                             break;
                         }
@@ -1105,8 +1105,8 @@ namespace Assets.Scripts
                             moveSpeed = new Vector2(0.1f, 0.01f);
                             gravityScale = 0f;
                             rotationSpeed = 4f;
-                            random1 = 4.5f;
-                            random2 = 4.5f;
+                            lifeMin = 4.5f;
+                            lifeMax = 4.5f;
                             lightOn = true;
                             break;
                         }
@@ -1116,8 +1116,8 @@ namespace Assets.Scripts
                             moveSpeed = new Vector2(0f, -0.1f);
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 4.5f;
-                            random2 = 4.5f;
+                            lifeMin = 4.5f;
+                            lifeMax = 4.5f;
                             lightOn = true;
                             break;
                         }
@@ -1127,8 +1127,8 @@ namespace Assets.Scripts
                             moveSpeed = Vector2.zero;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 1.5f;
-                            random2 = 1.5f;
+                            lifeMin = 1.5f;
+                            lifeMax = 1.5f;
                             lightOn = true;
                             break;
                         }
@@ -1138,8 +1138,8 @@ namespace Assets.Scripts
                             moveSpeed = Vector2.zero;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 3f;
-                            random2 = 3f;
+                            lifeMin = 3f;
+                            lifeMax = 3f;
                             lightOn = true;
                             break;
                         }
@@ -1149,8 +1149,8 @@ namespace Assets.Scripts
                             moveSpeed = new Vector2(-0.1f, 0.01f);
                             gravityScale = 0f;
                             rotationSpeed = 4f;
-                            random1 = 4.5f;
-                            random2 = 4.5f;
+                            lifeMin = 4.5f;
+                            lifeMax = 4.5f;
                             lightOn = true;
                             break;
                         }
@@ -1160,8 +1160,8 @@ namespace Assets.Scripts
                             moveSpeed = new Vector2(0.1f, 0.01f);
                             gravityScale = 0f;
                             rotationSpeed = 4f;
-                            random1 = 4.5f;
-                            random2 = 4.5f;
+                            lifeMin = 4.5f;
+                            lifeMax = 4.5f;
                             lightOn = true;
                             break;
                         }
@@ -1171,8 +1171,8 @@ namespace Assets.Scripts
                             moveSpeed = new Vector2(0, 1.5f);
                             gravityScale = 0.5f;
                             rotationSpeed = -40f;
-                            random1 = 1f;
-                            random2 = 1f;
+                            lifeMin = 1f;
+                            lifeMax = 1f;
                             lightOn = true;
                             break;
                         }
@@ -1182,8 +1182,8 @@ namespace Assets.Scripts
                             moveSpeed = new Vector2(0.5f, 3.5f);
                             gravityScale = 0.5f;
                             rotationSpeed = -30f;
-                            random1 = 3f;
-                            random2 = 3f;
+                            lifeMin = 3f;
+                            lifeMax = 3f;
                             lightOn = true;
                             break;
                         }
@@ -1193,8 +1193,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -1205,8 +1205,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0f;
                             rotationSpeed = 500f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = false;
                             break;
@@ -1217,8 +1217,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 250f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1229,8 +1229,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 250f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1241,8 +1241,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 250f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1253,8 +1253,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 250f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1265,8 +1265,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 250f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1277,8 +1277,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 400f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1289,8 +1289,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 400f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1301,8 +1301,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 400f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1313,8 +1313,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 400f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1325,8 +1325,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 400f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1337,8 +1337,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 400f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1349,8 +1349,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 250f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1361,8 +1361,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 250f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1373,8 +1373,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 400f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1385,8 +1385,8 @@ namespace Assets.Scripts
                             moveSpeed = customMoveSpeed;
                             gravityScale = 0.5f;
                             rotationSpeed = 400f;
-                            random1 = 0.45f;
-                            random2 = 0.55f;
+                            lifeMin = 0.45f;
+                            lifeMax = 0.55f;
                             randomRotation = true;
                             lightOn = true;
                             break;
@@ -1397,8 +1397,8 @@ namespace Assets.Scripts
                             moveSpeed = Vector2.zero;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 3f;
-                            random2 = 3f;
+                            lifeMin = 3f;
+                            lifeMax = 3f;
                             lightOn = true;
                             break;
                         }
@@ -1408,8 +1408,8 @@ namespace Assets.Scripts
                             moveSpeed = new Vector2(-0.1f, 0.01f);
                             gravityScale = 0f;
                             rotationSpeed = 4f;
-                            random1 = 4.5f;
-                            random2 = 4.5f;
+                            lifeMin = 4.5f;
+                            lifeMax = 4.5f;
                             lightOn = true;
                             break;
                         }
@@ -1419,8 +1419,8 @@ namespace Assets.Scripts
                             moveSpeed = new Vector2(0.1f, 0.01f);
                             gravityScale = 0f;
                             rotationSpeed = 4f;
-                            random1 = 4.5f;
-                            random2 = 4.5f;
+                            lifeMin = 4.5f;
+                            lifeMax = 4.5f;
                             lightOn = true;
                             break;
                         }
@@ -1430,8 +1430,8 @@ namespace Assets.Scripts
                             moveSpeed = Vector2.zero;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 1.5f;
-                            random2 = 1.5f;
+                            lifeMin = 1.5f;
+                            lifeMax = 1.5f;
                             lightOn = true;
                             break;
                         }
@@ -1441,8 +1441,8 @@ namespace Assets.Scripts
                             moveSpeed = Vector2.zero;
                             gravityScale = 0f;
                             rotationSpeed = 0f;
-                            random1 = 3f;
-                            random2 = 3f;
+                            lifeMin = 3f;
+                            lifeMax = 3f;
                             lightOn = true;
                             break;
                         }
@@ -1452,8 +1452,8 @@ namespace Assets.Scripts
                             moveSpeed = new Vector2(-0.1f, 0.01f);
                             gravityScale = 0f;
                             rotationSpeed = 4f;
-                            random1 = 4.5f;
-                            random2 = 4.5f;
+                            lifeMin = 4.5f;
+                            lifeMax = 4.5f;
                             lightOn = true;
                             break;
                         }
@@ -1463,8 +1463,8 @@ namespace Assets.Scripts
                             moveSpeed = new Vector2(0.1f, 0.01f);
                             gravityScale = 0f;
                             rotationSpeed = 4f;
-                            random1 = 4.5f;
-                            random2 = 4.5f;
+                            lifeMin = 4.5f;
+                            lifeMax = 4.5f;
                             lightOn = true;
                             break;
                         }
@@ -1537,7 +1537,7 @@ namespace Assets.Scripts
                     effectComp.GravityScale = gravityScale;
                     effectComp.RotationSpeed = rotationSpeed * ((Random.Range(0, 2) - 0.5f)*2);
 
-                    effectComp._maxLife = Random.Range(random1, random2);
+                    effectComp._maxLife = Random.Range(lifeMin, lifeMax);
                     effectComp._life = effectComp._maxLife*life;
                     effectComp._effectType = effectType;
                     if (randomRotation)
@@ -1564,8 +1564,8 @@ namespace Assets.Scripts
                     moveSpeed = new Vector2(0, 0);
                     gravityScale = 0f;
                     rotationSpeed = 0f;
-                    random1 = ThunderstormLife;
-                    random2 = ThunderstormLife;
+                    lifeMin = ThunderstormLife;
+                    lifeMax = ThunderstormLife;
                     lightOn = true;
                 }
 
@@ -1574,7 +1574,7 @@ namespace Assets.Scripts
                 effectComp.GravityScale = gravityScale;
                 effectComp.RotationSpeed = rotationSpeed * ((Random.Range(0, 2) - 0.5f) * 2);
 
-                effectComp._maxLife = Random.Range(random1, random2);
+                effectComp._maxLife = Random.Range(lifeMin, lifeMax);
                 effectComp._life = effectComp._maxLife;
                 effectComp._effectType = effectType;
                 if (randomRotation)
@@ -1597,19 +1597,19 @@ namespace Assets.Scripts
 
         public static TypeOfEffect ChooseRandomEffect(TypeOfEffect[] effectsList)
         {
-            int maxIndex = effectsList.Length;
+            int effectsCount = effectsList.Length;
             int choosenIndex = 0;
 
             float random = Random.Range(0f, 1f);
-            for (int i = 0; i < maxIndex; i++)
+            for (int i = 0; i < effectsCount; i++)
             {
-                if (i == maxIndex - 1)
+                if (i == effectsCount - 1)
                 {
                     choosenIndex = i;
                     break;
                 }
 
-                if (random <= (1f * (1 + i)) / maxIndex)
+                if (random <= (1f * (1 + i)) / effectsCount)
                 {
                     choosenIndex = i;
                     break;

@@ -286,15 +286,15 @@ namespace Assets.Scripts
       if (_transform != null)
       {
         // adding values from parent
-        float x = XByWidth, y = XByHeight, u = YByWidth, v = YByHeight;
+        float xByWidth = XByWidth, xByHeight = XByHeight, yByWidth = YByWidth, yByHeight = YByHeight;
         if ( _transform.parent != null && _transform.parent.GetComponent<GuiSpriteParent>() != null )
         {
           GuiSpriteParent guiSpriteParent = _transform.parent.GetComponent<GuiSpriteParent>();
 
-          x += guiSpriteParent.GetXByWidth();
-          y += guiSpriteParent.GetXByHeight();
-          u += guiSpriteParent.GetYByWidth();
-          v += guiSpriteParent.GetYByHeight();
+          xByWidth += guiSpriteParent.GetXByWidth();
+          xByHeight += guiSpriteParent.GetXByHeight();
+          yByWidth += guiSpriteParent.GetYByWidth();
+          yByHeight += guiSpriteParent.GetYByHeight();
         }
 
         // adding scrolling values
@@ -303,10 +303,10 @@ namespace Assets.Scripts
           GuiScroll guiScroll;
           if ((guiScroll = transform.root.gameObject.GetComponent<GuiScroll>()) != null)
           {
-            x += guiScroll.ScrollingPosition.x*guiScroll.ScrollingGuiKoefWidth.x;
-            y += guiScroll.ScrollingPosition.x*guiScroll.ScrollingGuiKoefHeight.x;
-            u += guiScroll.ScrollingPosition.y*guiScroll.ScrollingGuiKoefWidth.y;
-            v += guiScroll.ScrollingPosition.y*guiScroll.ScrollingGuiKoefHeight.y;
+            xByWidth += guiScroll.ScrollingPosition.x*guiScroll.ScrollingGuiKoefWidth.x;
+            xByHeight += guiScroll.ScrollingPosition.x*guiScroll.ScrollingGuiKoefHeight.x;
+            yByWidth += guiScroll.ScrollingPosition.y*guiScroll.ScrollingGuiKoefWidth.y;
+            yByHeight += guiScroll.ScrollingPosition.y*guiScroll.ScrollingGuiKoefHeight.y;
           }
           else
           {
@@ -317,7 +317,7 @@ namespace Assets.Scripts
         // gui resizing part
         if (_sprite != null)
         {
-          Vector3 coord = Camera.main.ScreenToWorldPoint( new Vector3( x * GameScreen.Width() + y * GameScreen.Height(), u * GameScreen.Width() + SafeAreaShift * GameScreen.ShiftY() + v * GameScreen.Height() ) );
+          Vector3 coord = Camera.main.ScreenToWorldPoint( new Vector3( xByWidth * GameScreen.Width() + xByHeight * GameScreen.Height(), yByWidth * GameScreen.Width() + SafeAreaShift * GameScreen.ShiftY() + yByHeight * GameScreen.Height() ) );
           _transform.position = new Vector3( coord.x, coord.y, _transform.position.z );
 
           coord = Camera.main.ScreenToWorldPoint( new Vector3( XSizeByWidth * GameScreen.Width() + XSizeByHeight * GameScreen.Height(), ( SafeAreaAddSize ? GameScreen.ShiftFullY() : 0 ) + YSizeByWidth * GameScreen.Width() + YSizeByHeight * GameScreen.Height() ) ) -
@@ -329,7 +329,7 @@ namespace Assets.Scripts
         }
         else if (_tiledSprite != null)
         {
-          Vector3 coord = Camera.main.ScreenToWorldPoint( new Vector3( x * GameScreen.Width() + y * GameScreen.Height(), u * GameScreen.Width() + SafeAreaShift * GameScreen.ShiftY() + v * GameScreen.Height() ) );
+          Vector3 coord = Camera.main.ScreenToWorldPoint( new Vector3( xByWidth * GameScreen.Width() + xByHeight * GameScreen.Height(), yByWidth * GameScreen.Width() + SafeAreaShift * GameScreen.ShiftY() + yByHeight * GameScreen.Height() ) );
           _transform.position = new Vector3( coord.x, coord.y, _transform.position.z );
 
           coord = Camera.main.ScreenToWorldPoint( new Vector3( XSizeByWidth * GameScreen.Width() + XSizeByHeight * GameScreen.Height(), ( SafeAreaAddSize ? GameScreen.ShiftFullY() : 0 ) + YSizeByWidth * GameScreen.Width() + YSizeByHeight * GameScreen.Height() ) ) - Camera.main.ScreenToWorldPoint( new Vector3( 0f, 0f, 0f ) );
@@ -337,7 +337,7 @@ namespace Assets.Scripts
         }
         else if (_slicedSprite != null)
         {
-          Vector3 coord = Camera.main.ScreenToWorldPoint( new Vector3( ( x - XSizeByWidth / 2 ) * GameScreen.Width() + ( y - XSizeByHeight / 2 ) * GameScreen.Height(), SafeAreaShift * GameScreen.ShiftY() + ( u - YSizeByWidth / 2 ) * GameScreen.Width() + ( v - YSizeByHeight / 2 ) * GameScreen.Height() ) );
+          Vector3 coord = Camera.main.ScreenToWorldPoint( new Vector3( ( xByWidth - XSizeByWidth / 2 ) * GameScreen.Width() + ( xByHeight - XSizeByHeight / 2 ) * GameScreen.Height(), SafeAreaShift * GameScreen.ShiftY() + ( yByWidth - YSizeByWidth / 2 ) * GameScreen.Width() + ( yByHeight - YSizeByHeight / 2 ) * GameScreen.Height() ) );
           _transform.position = new Vector3( coord.x, coord.y, _transform.position.z );
 
           coord = Camera.main.ScreenToWorldPoint( new Vector3( XSizeByWidth * GameScreen.Width() + XSizeByHeight * GameScreen.Height(), ( SafeAreaAddSize ? GameScreen.ShiftFullY() : 0 ) + YSizeByWidth * GameScreen.Width() + YSizeByHeight * GameScreen.Height() ) ) -
@@ -346,7 +346,7 @@ namespace Assets.Scripts
         }
         else if (_transform.GetComponent<TextMesh>() != null)
         {
-          Vector3 coord = Camera.main.ScreenToWorldPoint( new Vector3( x * GameScreen.Width() + y * GameScreen.Height(), u * GameScreen.Width() + SafeAreaShift * GameScreen.ShiftY() + v * GameScreen.Height() ) );
+          Vector3 coord = Camera.main.ScreenToWorldPoint( new Vector3( xByWidth * GameScreen.Width() + xByHeight * GameScreen.Height(), yByWidth * GameScreen.Width() + SafeAreaShift * GameScreen.ShiftY() + yByHeight * GameScreen.Height() ) );
           _transform.position = new Vector3( coord.x, coord.y, _transform.position.z );
         }
       }
@@ -913,15 +913,15 @@ namespace Assets.Scripts
       if (ButtonEnabled())
       {
         // adding values from parent
-        float x = ColliderXByWidth, y = ColliderXByHeight, u = ColliderYByWidth, v = ColliderYByHeight;
+        float xByWidth = ColliderXByWidth, xByHeight = ColliderXByHeight, yByWidth = ColliderYByWidth, yByHeight = ColliderYByHeight;
         if (_transform.parent != null && _transform.parent.GetComponent<GuiSpriteParent>() != null)
         {
           GuiSpriteParent guiSpriteParent = _transform.parent.GetComponent<GuiSpriteParent>();
 
-          x += guiSpriteParent.GetColliderXByWidth();
-          y += guiSpriteParent.GetColliderXByHeight();
-          u += guiSpriteParent.GetColliderYByWidth();
-          v += guiSpriteParent.GetColliderYByHeight();
+          xByWidth += guiSpriteParent.GetColliderXByWidth();
+          xByHeight += guiSpriteParent.GetColliderXByHeight();
+          yByWidth += guiSpriteParent.GetColliderYByWidth();
+          yByHeight += guiSpriteParent.GetColliderYByHeight();
         }
 
         // adding scrolling values
@@ -929,20 +929,20 @@ namespace Assets.Scripts
         {
           GuiScroll guiScroll = transform.root.gameObject.GetComponent<GuiScroll>();
           
-          x += guiScroll.ScrollingPosition.x * guiScroll.ScrollingGuiKoefWidth.x ;
-          y += guiScroll.ScrollingPosition.x * guiScroll.ScrollingGuiKoefHeight.x;
-          u += guiScroll.ScrollingPosition.y * guiScroll.ScrollingGuiKoefWidth.y;
-          v += guiScroll.ScrollingPosition.y * guiScroll.ScrollingGuiKoefHeight.y;
+          xByWidth += guiScroll.ScrollingPosition.x * guiScroll.ScrollingGuiKoefWidth.x ;
+          xByHeight += guiScroll.ScrollingPosition.x * guiScroll.ScrollingGuiKoefHeight.x;
+          yByWidth += guiScroll.ScrollingPosition.y * guiScroll.ScrollingGuiKoefWidth.y;
+          yByHeight += guiScroll.ScrollingPosition.y * guiScroll.ScrollingGuiKoefHeight.y;
         }
 
         if ( Main.MainTapPosition().x >= GameScreen.Width() * ClickableAreaXByWidth + GameScreen.Height() * ClickableAreaXByHeight - GameScreen.Width() * ClickableAreaXSizeByWidth * 0.5f - GameScreen.Height() * ClickableAreaXSizeByHeight * 0.5f )
           if ( Main.MainTapPosition().y >= SafeAreaShift * GameScreen.ShiftY() + GameScreen.Width() * ClickableAreaYByWidth + GameScreen.Height() * ClickableAreaYByHeight - GameScreen.Width() * ClickableAreaYSizeByWidth * 0.5f - GameScreen.Height() * ClickableAreaYSizeByHeight * 0.5f )
             if ( Main.MainTapPosition().x <= GameScreen.Width() * ClickableAreaXByWidth + GameScreen.Height() * ClickableAreaXByHeight + GameScreen.Width() * ClickableAreaXSizeByWidth * 0.5f + GameScreen.Height() * ClickableAreaXSizeByHeight * 0.5f )
               if ( Main.MainTapPosition().y <= SafeAreaShift * GameScreen.ShiftY() + GameScreen.Width() * ClickableAreaYByWidth + GameScreen.Height() * ClickableAreaYByHeight + GameScreen.Width() * ClickableAreaYSizeByWidth * 0.5f + GameScreen.Height() * ClickableAreaYSizeByHeight * 0.5f )
-                if ( Main.MainTapPosition().x >= GameScreen.Width() * x + GameScreen.Height() * y - GameScreen.Width() * ColliderXSizeByWidth * 0.5f - GameScreen.Height() * ColliderXSizeByHeight * 0.5f )
-                  if ( Main.MainTapPosition().y >= SafeAreaShift * GameScreen.ShiftY() + GameScreen.Width() * u + GameScreen.Height() * v - GameScreen.Width() * ColliderYSizeByWidth * 0.5f - GameScreen.Height() * ColliderYSizeByHeight * 0.5f )
-                    if ( Main.MainTapPosition().x <= GameScreen.Width() * x + GameScreen.Height() * y + GameScreen.Width() * ColliderXSizeByWidth * 0.5f + GameScreen.Height() * ColliderXSizeByHeight * 0.5f )
-                      if ( Main.MainTapPosition().y <= SafeAreaShift * GameScreen.ShiftY() + GameScreen.Width() * u + GameScreen.Height() * v + GameScreen.Width() * ColliderYSizeByWidth * 0.5f + GameScreen.Height() * ColliderYSizeByHeight * 0.5f )
+                if ( Main.MainTapPosition().x >= GameScreen.Width() * xByWidth + GameScreen.Height() * xByHeight - GameScreen.Width() * ColliderXSizeByWidth * 0.5f - GameScreen.Height() * ColliderXSizeByHeight * 0.5f )
+                  if ( Main.MainTapPosition().y >= SafeAreaShift * GameScreen.ShiftY() + GameScreen.Width() * yByWidth + GameScreen.Height() * yByHeight - GameScreen.Width() * ColliderYSizeByWidth * 0.5f - GameScreen.Height() * ColliderYSizeByHeight * 0.5f )
+                    if ( Main.MainTapPosition().x <= GameScreen.Width() * xByWidth + GameScreen.Height() * xByHeight + GameScreen.Width() * ColliderXSizeByWidth * 0.5f + GameScreen.Height() * ColliderXSizeByHeight * 0.5f )
+                      if ( Main.MainTapPosition().y <= SafeAreaShift * GameScreen.ShiftY() + GameScreen.Width() * yByWidth + GameScreen.Height() * yByHeight + GameScreen.Width() * ColliderYSizeByWidth * 0.5f + GameScreen.Height() * ColliderYSizeByHeight * 0.5f )
                         pressed = true;
       }
       return pressed;

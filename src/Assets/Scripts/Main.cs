@@ -445,38 +445,38 @@ namespace Assets.Scripts
             Destroy(GuiPause);
             Destroy(GuiCompleteLevel);
 
-            for (int i = 0; i < Monsters.Count; i--, i++)
+            for (int i = 0; i < Monsters.Count; )
             {
                 Destroy(Monsters[i]);              
                 Monsters.Remove(Monsters[i]);        
             }
             
-            for (int i = 0; i < Items.Count; i--, i++)
+            for (int i = 0; i < Items.Count; )
             {
                 Destroy(Items[i]);                   
                 Items.Remove(Items[i]);             
             }
             
-            for (int i = 0; i < Spells.Count; i--, i++)
+            for (int i = 0; i < Spells.Count; )
             {
                 Destroy(Spells[i]);                   
                 Spells.Remove(Spells[i]);            
             }
             
             // destroy effects
-            for (int i = 0; i < Effects.Count; i--, i++)
+            for (int i = 0; i < Effects.Count; )
             {
                 Effects[i].GetComponent<Effect>().RemoveEffect();
             }
             
             // destroy text effects
-            for (int i = 0; i < TextEffects.Count; i--, i++)
+            for (int i = 0; i < TextEffects.Count; )
             {
                 TextEffects[i].GetComponent<TextEffect>().RemoveTextEffect();
             }
       
             // remove spawning monsters
-            for (int i = 0; i < SpawningMonsters.Count; i--, i++)
+            for (int i = 0; i < SpawningMonsters.Count; )
             {
                 SpawningMonsters.Remove(SpawningMonsters[i]);
             }
@@ -1418,11 +1418,11 @@ namespace Assets.Scripts
                             }
             }
 
-            bool buttonPressedInLevelMap = CheckForButtonsPressed(false);
+            bool buttonPressed = CheckForButtonsPressed(false);
             
             if (GameState == GameStates.Game)
             {
-                if (!buttonPressedInLevelMap && !GamePaused)
+                if (!buttonPressed && !GamePaused)
                 {
                     if (TapInFortZone(true))
                     {
@@ -1539,12 +1539,11 @@ namespace Assets.Scripts
         private static bool CheckForButtonsPressed(bool onRelease)
         {
             bool buttonPressed = false;
-            bool canScrollMobile = onRelease;
             if (!ScrollingNow || (ScrollingNow && !ButtonsScrollLocked))
             {
                 for (int i = 0; i < GuiButtons.Count; i++)
                 {
-                    if (GuiButtons[i].GetComponent<GuiSprite>().CheckForPressed(canScrollMobile))
+                    if (GuiButtons[i].GetComponent<GuiSprite>().CheckForPressed(onRelease))
                     {
                         buttonPressed = true;
                         break;
@@ -1824,14 +1823,14 @@ namespace Assets.Scripts
 
         public static void RefreshCastleSkinWindow()
         {
-            bool showMoreInfoButton = false; 
-            bool noButtonPresent =  Save.CastleSkin == (int) CurrentCastleSkinInWindow;
-            bool turnOffButton = noButtonPresent;
+            bool requirementNotMet = false; 
+            bool skinSelected =  Save.CastleSkin == (int) CurrentCastleSkinInWindow;
+            bool turnOffButton = skinSelected;
             
             if (Save.CastleSkinsUnlocks[(int) CurrentCastleSkinInWindow] == 1)
             {
-                GuiCastleSkinWindow.transform.Find("Select").gameObject.SetActive(!noButtonPresent);
-                GuiCastleSkinWindow.transform.Find("Selected").gameObject.SetActive(noButtonPresent);
+                GuiCastleSkinWindow.transform.Find("Select").gameObject.SetActive(!skinSelected);
+                GuiCastleSkinWindow.transform.Find("Selected").gameObject.SetActive(skinSelected);
                 GuiCastleSkinWindow.transform.Find("Button_Yes_Iap").gameObject.SetActive(false);
                 GuiCastleSkinWindow.transform.Find("Button_Yes").gameObject.SetActive(true);
 
@@ -1865,12 +1864,12 @@ namespace Assets.Scripts
                 if (Castle.ResourceForCastleSkinUnlock(CurrentCastleSkinInWindow) == Balance.GameResource.Stars)
                 {
                     GuiCastleSkinWindow.transform.Find("Description").GetComponent<TextMesh>().text = Localization.AddLineBreaks(Localization.GetLocalizedText("#castle_skin_description_stars"), 32);
-                    showMoreInfoButton = true;
+                    requirementNotMet = true;
                 }
                 else if (Castle.ResourceForCastleSkinUnlock(CurrentCastleSkinInWindow) == Balance.GameResource.Gold)
                 {
                     GuiCastleSkinWindow.transform.Find("Description").GetComponent<TextMesh>().text = Localization.AddLineBreaks(Localization.GetLocalizedText("#castle_skin_description_gold"), 32);
-                    showMoreInfoButton = !Castle.CastleSkinBuyable(CurrentCastleSkinInWindow);
+                    requirementNotMet = !Castle.CastleSkinBuyable(CurrentCastleSkinInWindow);
                 }
                 else if (Castle.ResourceForCastleSkinUnlock(CurrentCastleSkinInWindow) == Balance.GameResource.RealMoney)
                 {
@@ -1940,7 +1939,7 @@ namespace Assets.Scripts
                 GuiCastleSkinWindow.transform.Find("Button_Yes").Find("Pic").GetComponent<tk2dSprite>().color = ColorUpgradeBuyButtonLocked;
             }
 
-            if (showMoreInfoButton)
+            if (requirementNotMet)
             {
                 GuiCastleSkinWindow.transform.Find("Requirements/Cost").GetComponent<TextMesh>().color = ColorUpgradeTextBuyableNo;
             }
@@ -2106,14 +2105,14 @@ namespace Assets.Scripts
             }
         }
 
-        public static void ShowDialogWindow(GuiSprite.ButtonActions actionYes, GuiSprite.ButtonActions actionNo, string dialogTextKey, bool oneButton = false, int goldCost = 0)
+        public static void ShowDialogWindow(GuiSprite.ButtonActions actionYes, GuiSprite.ButtonActions actionNo, string dialogText, bool oneButton = false, int goldCost = 0)
         {
             StopTap();
             DialogWindowActive = true;
             BlockAllButtons();
             
             GuiDialog = Instantiate(Resources.Load("GUI/GUI_Dialog")) as GameObject;
-            GuiDialog.transform.Find("Text").GetComponent<TextMesh>().text = Localization.AddLineBreaks(dialogTextKey, 30);
+            GuiDialog.transform.Find("Text").GetComponent<TextMesh>().text = Localization.AddLineBreaks(dialogText, 30);
             GuiDialog.transform.Find("Button_Yes").Find("Button").GetComponent<GuiSprite>().ButtonAction = actionYes;
             GuiDialog.transform.Find("Button_Yes").Find("Borders").GetComponent<GuiSprite>().ButtonAction = actionYes;
             GuiDialog.transform.Find("Button_Yes").Find("Pic").GetComponent<GuiSprite>().ButtonAction = actionYes;
@@ -2395,7 +2394,7 @@ namespace Assets.Scripts
                         }
                         string monsterIconName = "monster_" + monsterType.ToString().ToLower() + "_move1";
 
-                        tk2dSpriteCollectionData monstersCollection = tk2dSystem.LoadResourceByName<tk2dSpriteCollectionData>(spriteCollectionName) as tk2dSpriteCollectionData;
+                        tk2dSpriteCollectionData monstersCollection = tk2dSystem.LoadResourceByName<tk2dSpriteCollectionData>(spriteCollectionName);
                         if (monstersCollection != null)
                         {
                             int monsterSpriteId = monstersCollection.GetSpriteIdByName(monsterIconName);
@@ -2432,7 +2431,7 @@ namespace Assets.Scripts
                             bossSpritePostfix = "_preview";
                         string monsterIconName = Balance.BossOfLevel(levelNumber).ToString().ToLower() + bossSpritePostfix;
 
-                        tk2dSpriteCollectionData monstersCollection = tk2dSystem.LoadResourceByName<tk2dSpriteCollectionData>(spriteCollectionName) as tk2dSpriteCollectionData;
+                        tk2dSpriteCollectionData monstersCollection = tk2dSystem.LoadResourceByName<tk2dSpriteCollectionData>(spriteCollectionName);
                         if (monstersCollection != null)
                         {
                             int monsterSpriteId = monstersCollection.GetSpriteIdByName(monsterIconName);
@@ -2468,7 +2467,7 @@ namespace Assets.Scripts
         {
             string objectiveName = Localization.GetLocalizedText("#objective_" + objectiveType.ToString().ToLower());
 
-            if (objectiveType == Balance.Objective.Combo_kill)              objectiveName = objectiveName.Replace("[0]", 4.ToString());
+            if (objectiveType == Balance.Objective.Combo_kill)              objectiveName = objectiveName.Replace("[0]", Balance.ObjectiveComboCount.ToString());
             else if (objectiveType == Balance.Objective.Ice_crusher)        objectiveName = objectiveName.Replace("[0]", Balance.ObjectiveDifficultyScaledNumber(levelNumber, objectiveType).ToString());
             else if (objectiveType == Balance.Objective.Kill_with_fireball) objectiveName = objectiveName.Replace("[0]", Balance.ObjectiveDifficultyScaledNumber(levelNumber, objectiveType).ToString());
             else if (objectiveType == Balance.Objective.Kill_with_pyroblast) objectiveName = objectiveName.Replace("[0]", Balance.ObjectiveDifficultyScaledNumber(levelNumber, objectiveType).ToString());
@@ -2837,18 +2836,18 @@ namespace Assets.Scripts
                 ShowVideoAdButtonReward();
 
                 // Show rewards for completed objectives
-                int completedObjectives = 0;
+                int skippedObjectives = 0;
                 for (int i = 0; i < 3; i++)
                 {
                     if (ObjectivesCompleted[i] == 2)
                     {
-                        GuiCompleteLevel.transform.Find("Objective_" + (i + 1 - completedObjectives)).Find("Count").GetComponent<TextMesh>().text = Localization.GetSeparatedNumber(rewardForObjectivesCompleted[i], true);
-                        GuiCompleteLevel.transform.Find("Objective_" + (i + 1 - completedObjectives)).Find("Text").GetComponent<TextMesh>().text = Localization.AddLineBreaks(ObjectiveName(Balance.ActualLevelNumber(CurrentLevel), Balance.GetObjectivesByLevelNumber(CurrentLevel)[i]), 22);
+                        GuiCompleteLevel.transform.Find("Objective_" + (i + 1 - skippedObjectives)).Find("Count").GetComponent<TextMesh>().text = Localization.GetSeparatedNumber(rewardForObjectivesCompleted[i], true);
+                        GuiCompleteLevel.transform.Find("Objective_" + (i + 1 - skippedObjectives)).Find("Text").GetComponent<TextMesh>().text = Localization.AddLineBreaks(ObjectiveName(Balance.ActualLevelNumber(CurrentLevel), Balance.GetObjectivesByLevelNumber(CurrentLevel)[i]), 22);
                     }
                     else
                     {
-                        completedObjectives++;
-                        GuiCompleteLevel.transform.Find("Objective_" + (4 - completedObjectives)).gameObject.SetActive(false);
+                        skippedObjectives++;
+                        GuiCompleteLevel.transform.Find("Objective_" + (4 - skippedObjectives)).gameObject.SetActive(false);
                     }
                 }
 
@@ -3302,8 +3301,8 @@ namespace Assets.Scripts
             Color changedColor = new Color(0f, 0f, 0f, 0f);
             if (_damageBordersAnimation < DamageBordersAnimationMax)
             {
-                float color = 1 - Mathf.Abs(_damageBordersAnimation - DamageBordersAnimationMax / 2) * 2 / DamageBordersAnimationMax;
-                changedColor = new Color(_damageBordersColor.r, _damageBordersColor.g, _damageBordersColor.b, _damageBordersColor.a * color);
+                float alphaFactor = 1 - Mathf.Abs(_damageBordersAnimation - DamageBordersAnimationMax / 2) * 2 / DamageBordersAnimationMax;
+                changedColor = new Color(_damageBordersColor.r, _damageBordersColor.g, _damageBordersColor.b, _damageBordersColor.a * alphaFactor);
             }
 
             GuiDamageBorders.transform.Find("Borders").GetComponent<tk2dSlicedSprite>().color = changedColor;
@@ -3570,7 +3569,7 @@ namespace Assets.Scripts
         {
             if (!ObjectiveComboPerformed)
             {
-                if (CurrentCombo >= 4)
+                if (CurrentCombo >= Balance.ObjectiveComboCount)
                 {
                     ObjectiveComboPerformed = true;
                     CheckForObjectivesCompletedOrFailed(Balance.Objective.Combo_kill);
@@ -3794,10 +3793,10 @@ namespace Assets.Scripts
             return GetUnixTimeMilliseconds(System.DateTime.UtcNow);
         }
 
-        public static string UnixTimeToTimer(long unixTime)
+        public static string UnixTimeToTimer(long milliseconds)
         {
             string timer = "[h]:[m]:[s]";
-            long totalSeconds = unixTime / 1000;
+            long totalSeconds = milliseconds / 1000;
             long hours = totalSeconds / 3600;
             long minutes = (totalSeconds - hours * 3600) / 60;
             long seconds = totalSeconds - hours * 3600 - minutes * 60;
@@ -3876,7 +3875,7 @@ namespace Assets.Scripts
         public static bool ApplicationPaused = false;
         public static bool LeftApplication = false;
         
-        public static float ScreenDpi = 160;
+        public static float ScreenDpi = ScreenDefaultDpi;
         
         public static Vector2[] TapLastPositions = new Vector2[TapLastPositionCount];
         public static List<GameObject> Monsters = new List<GameObject>();             // List of active monsters

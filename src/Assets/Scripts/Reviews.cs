@@ -157,12 +157,12 @@ namespace Assets.Scripts {
 
 		}
 
-		public static void ShowRateGameWindow(string dialogTextKey) {
+		public static void ShowRateGameWindow(string dialogText) {
 			GameAnalytics.LeaveReview(GameAnalytics.LeaveReviewType.DialogAppear, CurrentStoreName());
 			Main.StopTap();
 			Main.BlockAllButtons();
 			Main.GuiRateGameWindow = Instantiate(Resources.Load("GUI/GUI_Rate_Game_Window")) as GameObject;
-			Main.GuiRateGameWindow.transform.Find("Window/Text").GetComponent<TextMesh>().text = Localization.AddLineBreaks(dialogTextKey, 30);
+			Main.GuiRateGameWindow.transform.Find("Window/Text").GetComponent<TextMesh>().text = Localization.AddLineBreaks(dialogText, 30);
 			Main.GuiRateGameWindow.SetActive(true);
 		}
 
