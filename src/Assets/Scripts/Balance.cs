@@ -227,10 +227,10 @@ namespace Assets.Scripts
 
 		public static int WallProgressRequirements(int levelNumber)
 		{
-			int wStart = 1 + (levelNumber - levelNumber/6);
-			int wEnd = 1 + (levelNumber - levelNumber/6) * 3;
+			int wStart = 1 + (levelNumber - levelNumber/LevelMap.LevelsInWorldCount);
+			int wEnd = 1 + (levelNumber - levelNumber/LevelMap.LevelsInWorldCount) * 3;
 
-			double kWallLevelsEnd = ((int)(levelNumber/6) - 1) / 99d;
+			double kWallLevelsEnd = (levelNumber/LevelMap.LevelsInWorldCount - 1) / 99d;
 			if(kWallLevelsEnd > 1)
 				kWallLevelsEnd = 1;
 
@@ -252,7 +252,7 @@ namespace Assets.Scripts
 
 			if (levelNumber != 0)
 			{
-				int objectiveScheme = levelNumber % 6;
+				int objectiveScheme = levelNumber % LevelMap.LevelsInWorldCount;
 
 				if(objectiveScheme == 1)
 				{
@@ -373,7 +373,7 @@ namespace Assets.Scripts
 			{
 				int actualLevelNumber = ActualLevelNumber(levelNumber);
 
-				if (levelNumber % 6 == 5)
+				if (levelNumber % LevelMap.LevelsInWorldCount == 5)
 					result.Add(LevelFeature.Boss);
 
 				if (MonsterClassification.MonsterByTier(actualLevelNumber) != Monster.TypeOfMonster.None)
@@ -401,9 +401,9 @@ namespace Assets.Scripts
 					result.Remove(result[2]);
 				if (actualLevelNumber == 7)
 					result.Remove(result[1]);
-				if (actualLevelNumber == ObjectiveIceCrushedMonstersCountMax)
+				if (actualLevelNumber == 10)
 					result.Remove(result[3]);
-				if (actualLevelNumber == ObjectiveRewardStartingLevel)
+				if (actualLevelNumber == 19)
 					result.Remove(result[3]);
 				if (actualLevelNumber == 20)
 					result.Remove(result[2]);
@@ -429,7 +429,7 @@ namespace Assets.Scripts
 
 			int shift = stepShift;
 
-			for(int i = 0; i < UpgradeCostPerLevel; i++)
+			for(int i = 0; i < 1000; i++)
 			{
 				int step = ((actualLevelNumber/stepSize) + shift) % MaxStep;
 
@@ -478,7 +478,7 @@ namespace Assets.Scripts
 
 				shift++;
 
-				if (i == UpgradeCostPerLevel)
+				if (i == 1000)
 					DebugLogger.LogError("Can't create features for level, wrong algorythm");
 			}
 
@@ -574,7 +574,7 @@ namespace Assets.Scripts
 
 		public static Monster.TypeOfMonster BossOfLevel(int levelNumber)
 		{
-			int worldNumber = (levelNumber/6) % 6;
+			int worldNumber = (levelNumber/LevelMap.LevelsInWorldCount) % 6;
 
 			if (worldNumber == 0)
 				return Monster.TypeOfMonster.Boss_skull;
@@ -599,7 +599,7 @@ namespace Assets.Scripts
 
 		public static int ActualLevelNumber(int levelNumber)
 		{
-			return levelNumber - (int)(levelNumber/6);
+			return levelNumber - levelNumber/LevelMap.LevelsInWorldCount;
 		}
     }
 }

@@ -298,7 +298,7 @@ namespace Assets.Scripts
             {
                 case BossStates.BossSkullPreparingFocusFire:
                     {
-                        TimeChangeState += 1f;
+                        TimeChangeState += BossSkullIncreaseTimeOfPreparing;
                         monster.SpellType = MonsterSpell.SpellType.None;
                         if (oldState == BossStates.BossSkullRaiseSkeletons)
                         {
@@ -314,7 +314,7 @@ namespace Assets.Scripts
                     }
                 case BossStates.BossSkullPreparingRaiseSkeletons:
                     {
-                        TimeChangeState += 1f;
+                        TimeChangeState += BossSkullIncreaseTimeOfPreparing;
                         monster.SpellType = MonsterSpell.SpellType.None;
                         if (oldState == BossStates.BossSkullRaiseSkeletons)
                         {
@@ -427,7 +427,7 @@ namespace Assets.Scripts
                     }
                 case BossStates.BossSkeletonTwinMageNormal:
                     {
-                        TimeChangeState += UnityEngine.Random.Range(BossSkeletonTwinMageIncreaseTimeMoveMin, 5f);
+                        TimeChangeState += UnityEngine.Random.Range(BossSkeletonTwinMageIncreaseTimeMoveMin, BossSkeletonTwinMageIncreaseTimeMoveMax);
                         monster.SpellType = MonsterSpell.SpellType.BurstSummonSkullRed;
                         monster.SpellChargesMaxCooldown = 3.5f;
                         monster.SpellChargesCooldown = monster.SpellChargesMaxCooldown;
@@ -514,7 +514,7 @@ namespace Assets.Scripts
                     {
                         TimeChangeState += 100f;
                         monster.SpellType = MonsterSpell.SpellType.BoneLordNormalSpell;
-                        monster.SpellChargesMaxCooldown = BossSkeletonTwinMageIncreaseTimeMoveMin;
+                        monster.SpellChargesMaxCooldown = 2.5f;
                         monster.SpellChargesCooldown = monster.SpellChargesMaxCooldown;
                         monster.CastingTime = 0.5f;
                         monster.MainAnimation = "move";
@@ -552,7 +552,7 @@ namespace Assets.Scripts
                     }
                 case Monster.TypeOfMonster.Boss_bone_wall:
                     {
-                        for (float i = -2.50f; i <= 2.50f; i += EnterStateZoneRadius)
+                        for (float i = -2.50f; i <= 2.50f; i += 0.25f)
                         {
                             LevelGeneration.CreateMonster(Monster.TypeOfMonster.Projectile_throwing_skull,
                             new Vector2(i, SpecialPositions[2].y), false);

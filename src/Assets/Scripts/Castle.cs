@@ -19,11 +19,11 @@ namespace Assets.Scripts {
         public static Castle.CastleSkins CurrentRandomCastleSkin = Castle.CastleSkins.Standard;
         
         public static UnityEngine.Color LightColor(Castle.CastleSkins castleSkin) {
-            Castle.CastleSkins a = castleSkin;
-            if (a == Castle.CastleSkins.Random) {
-                a = Castle.CurrentRandomCastleSkin;
+            Castle.CastleSkins skin = castleSkin;
+            if (skin == Castle.CastleSkins.Random) {
+                skin = Castle.CurrentRandomCastleSkin;
             }
-            switch (a) {
+            switch (skin) {
                 case Castle.CastleSkins.Standard:
                     return new UnityEngine.Color(1f, 0.95f, 0.9f, 1f);
                 case Castle.CastleSkins.Swamp:
@@ -44,11 +44,11 @@ namespace Assets.Scripts {
         }
         
         public static UnityEngine.Color SpellButtonsColor(Castle.CastleSkins castleSkin) {
-            Castle.CastleSkins a = castleSkin;
-            if (a == Castle.CastleSkins.Random) {
-                a = Castle.CurrentRandomCastleSkin;
+            Castle.CastleSkins skin = castleSkin;
+            if (skin == Castle.CastleSkins.Random) {
+                skin = Castle.CurrentRandomCastleSkin;
             }
-            switch (a) {
+            switch (skin) {
                 case Castle.CastleSkins.Standard:
                     return new UnityEngine.Color(0.8f, 0.8f, 0.8f, 1f);
                 case Castle.CastleSkins.Swamp:
@@ -69,11 +69,11 @@ namespace Assets.Scripts {
         }
         
         public static UnityEngine.Color LockedSpellButtonsColor(Castle.CastleSkins castleSkin) {
-            Castle.CastleSkins a = castleSkin;
-            if (a == Castle.CastleSkins.Random) {
-                a = Castle.CurrentRandomCastleSkin;
+            Castle.CastleSkins skin = castleSkin;
+            if (skin == Castle.CastleSkins.Random) {
+                skin = Castle.CurrentRandomCastleSkin;
             }
-            switch (a) {
+            switch (skin) {
                 case Castle.CastleSkins.Standard:
                     return new UnityEngine.Color(0.15f, 0.15f, 0.15f, 0.37f);
                 case Castle.CastleSkins.Swamp:
@@ -94,11 +94,11 @@ namespace Assets.Scripts {
         }
         
         public static UnityEngine.Color WallCracks(Castle.CastleSkins castleSkin) {
-            Castle.CastleSkins a = castleSkin;
-            if (a == Castle.CastleSkins.Random) {
-                a = Castle.CurrentRandomCastleSkin;
+            Castle.CastleSkins skin = castleSkin;
+            if (skin == Castle.CastleSkins.Random) {
+                skin = Castle.CurrentRandomCastleSkin;
             }
-            switch (a) {
+            switch (skin) {
                 case Castle.CastleSkins.Standard:
                     return new UnityEngine.Color(0.15f, 0.15f, 0.15f);
                 case Castle.CastleSkins.Swamp:
@@ -119,7 +119,7 @@ namespace Assets.Scripts {
         }
         
         public static void RandomizeCastleSkin() {
-            if ((Save.CastleSkin == 1)) {
+            if ((Save.CastleSkin == (int)Castle.CastleSkins.Random)) {
                 Castle.CastleSkins castleSkin = Castle.CastleSkins.Random;
                 Castle.CastleSkins currentCastleskin = Castle.CurrentRandomCastleSkin;
                 int maxTryings = (Main.CountEnum<Castle.CastleSkins>() * 3);
@@ -206,12 +206,11 @@ namespace Assets.Scripts {
         }
         
         public static string CastleName(Castle.CastleSkins castleSkin) {
-            Castle.CastleSkins a = castleSkin;
-            if (a == Castle.CastleSkins.Random) {
-                a = Castle.CurrentRandomCastleSkin;
+            Castle.CastleSkins skin = castleSkin;
+            if (skin == Castle.CastleSkins.Random) {
+                skin = Castle.CurrentRandomCastleSkin;
             }
-            string castleName = a.ToString().ToLower();
-            return castleName;
+            return skin.ToString().ToLower();
         }
         
         public static string CurrentCastleWallAnimation() {
@@ -219,20 +218,20 @@ namespace Assets.Scripts {
         }
         
         public static string CastleWallAnimation(Castle.CastleSkins castleSkin) {
-            Castle.CastleSkins a = castleSkin;
-            if (a == Castle.CastleSkins.Random) {
-                a = Castle.CurrentRandomCastleSkin;
+            Castle.CastleSkins skin = castleSkin;
+            if (skin == Castle.CastleSkins.Random) {
+                skin = Castle.CurrentRandomCastleSkin;
             }
             string wallAnimation = null;
-            if ((a == Castle.CastleSkins.Inferno)) {
+            if ((skin == Castle.CastleSkins.Inferno)) {
                 wallAnimation = "wall_animation_inferno";
             }
             else {
-                if ((a == Castle.CastleSkins.Necropolis)) {
+                if ((skin == Castle.CastleSkins.Necropolis)) {
                     wallAnimation = "wall_animation_necropolis";
                 }
                 else {
-                    if ((a == Castle.CastleSkins.Twilight)) {
+                    if ((skin == Castle.CastleSkins.Twilight)) {
                         wallAnimation = "wall_animation_twilight";
                     }
                 }

@@ -82,7 +82,7 @@ namespace Assets.Scripts
 
             if (Level == Save.UnlockedLevels - 1)
             {
-                if (Level % 6 == 0 && Level != 0)
+                if (Level % LevelMap.LevelsInWorldCount == 0 && Level != 0)
                 {
                     _highlight.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
                     _newLevelText.GetComponent<GuiSprite>().XByWidth = - Mathf.Abs(_newLevelText.GetComponent<GuiSprite>().XByWidth);
@@ -91,7 +91,7 @@ namespace Assets.Scripts
                 }
                 else
                 {
-                    if ((Level / 6) % 2 == 0)
+                    if ((Level / LevelMap.LevelsInWorldCount) % 2 == 0)
                     {
                         _highlight.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
                         _newLevelText.GetComponent<GuiSprite>().XByWidth = -Mathf.Abs(_newLevelText.GetComponent<GuiSprite>().XByWidth);
@@ -116,7 +116,7 @@ namespace Assets.Scripts
                 _newLevelText.SetActive(false);
             }
 
-            if (Level % 6 == 0)
+            if (Level % LevelMap.LevelsInWorldCount == 0)
             {
                 // walls instead simple levels
                 _number.SetActive(false); // dont show level number
@@ -220,13 +220,13 @@ namespace Assets.Scripts
             // simple levels
             else
             {
-                int world = Level / 6 + 1;
-                int stage = Level % 6;
+                int world = Level / LevelMap.LevelsInWorldCount + 1;
+                int stage = Level % LevelMap.LevelsInWorldCount;
                 _number.GetComponent<TextMesh>().text = world + "-" + stage;
                 _number.SetActive(true);
             }
 
-            if (Level % 6 != 0)
+            if (Level % LevelMap.LevelsInWorldCount != 0)
             {
                 if (Level <= Save.UnlockedLevels - 1)
                 {
@@ -261,11 +261,11 @@ namespace Assets.Scripts
         private int GetLevelNumber()
         {
             int realNumber = GetScrollingLevelNumber();
-            int realNumberModuled = realNumber % 7;
+            int realNumberModuled = realNumber % LevelMap.ReusableLevelsCount;
             int shift = LevelShift;
             if (shift < realNumberModuled)
             {
-                shift += 7;
+                shift += LevelMap.ReusableLevelsCount;
             }
             int thisNumber = (realNumber - realNumberModuled) + shift;
             return thisNumber;
@@ -273,7 +273,7 @@ namespace Assets.Scripts
 
         private float GetY()
         {
-            return 0.4f + Level * 0.29f;
+            return LevelMap.FirstLevelShift + Level * LevelMap.LevelsInterval;
         }
 
         private float GetX()
@@ -313,8 +313,7 @@ namespace Assets.Scripts
         
         private static int GetScrollingLevelNumber()
         {
-            int scrollNumber = (int)(Main.GuiLevelMap.GetComponent<GuiScroll>().ScrollingPosition.y / 0.29f);
-            return scrollNumber;
+            return (int)(Main.GuiLevelMap.GetComponent<GuiScroll>().ScrollingPosition.y / LevelMap.LevelsInterval);
         }
         // FINISH
     }

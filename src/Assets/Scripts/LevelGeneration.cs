@@ -67,46 +67,46 @@ namespace Assets.Scripts
                 switch (feature)
                 {
                     case Balance.LevelFeature.Increase_damage:
-                        LevelFeatureBonusDamage = 2f;
+                        LevelFeatureBonusDamage = Balance.LevelFeatureKoefIncreaseDamage;
                         break;
                     case Balance.LevelFeature.Increase_gold:
-                        LevelFeatureBonusGold = 1.5f;
+                        LevelFeatureBonusGold = Balance.LevelFeatureKoefIncreaseGold;
                         break;
                     case Balance.LevelFeature.Increase_health:
-                        LevelFeatureBonusHealth = 1.5f;
+                        LevelFeatureBonusHealth = Balance.LevelFeatureKoefIncreaseHealth;
                         break;
                     case Balance.LevelFeature.Increase_speed:
-                        LevelFeatureBonusSpeed = 1.5f;
+                        LevelFeatureBonusSpeed = Balance.LevelFeatureKoefIncreaseSpeed;
                         break;
                     case Balance.LevelFeature.Decrease_damage:
-                        LevelFeatureBonusDamage = 0.5f;
+                        LevelFeatureBonusDamage = Balance.LevelFeatureKoefDecreaseDamage;
                         break;
                     case Balance.LevelFeature.Decrease_gold:
-                        LevelFeatureBonusGold = 0.6667f;
+                        LevelFeatureBonusGold = Balance.LevelFeatureKoefDecreaseGold;
                         break;
                     case Balance.LevelFeature.Decrease_health:
-                        LevelFeatureBonusHealth = 0.6667f;
+                        LevelFeatureBonusHealth = Balance.LevelFeatureKoefDecreaseHealth;
                         break;
                     case Balance.LevelFeature.Decrease_speed:
-                        LevelFeatureBonusSpeed = 0.6667f;
+                        LevelFeatureBonusSpeed = Balance.LevelFeatureKoefDecreaseSpeed;
                         break;
                     case Balance.LevelFeature.Immune_acid:
-                        LevelFeatureBonusImmuneAcid = 0.5f;
+                        LevelFeatureBonusImmuneAcid = Balance.LevelFeatureKoefImmuneAcid;
                         break;
                     case Balance.LevelFeature.Immune_fire:
-                        LevelFeatureBonusImmuneFire = 0.67f;
+                        LevelFeatureBonusImmuneFire = Balance.LevelFeatureKoefImmuneFire;
                         break;
                     case Balance.LevelFeature.Immune_frost:
-                        LevelFeatureBonusImmuneFrost = 0.5f;
+                        LevelFeatureBonusImmuneFrost = Balance.LevelFeatureKoefImmuneFrost;
                         break;
                     case Balance.LevelFeature.Immune_air:
-                        LevelFeatureBonusImmuneAir = 0.5f;
+                        LevelFeatureBonusImmuneAir = Balance.LevelFeatureKoefImmuneAir;
                         break;
                     case Balance.LevelFeature.Immune_lightning:
-                        LevelFeatureBonusImmuneLightning = 0.5f;
+                        LevelFeatureBonusImmuneLightning = Balance.LevelFeatureKoefImmuneLightning;
                         break;
                     case Balance.LevelFeature.Health_regen:
-                        LevelFeatureBonusHealthRegen = 20f;
+                        LevelFeatureBonusHealthRegen = Balance.LevelFeatureKoefHealthRegen;
                         break;
                 }
             }
@@ -128,8 +128,8 @@ namespace Assets.Scripts
             LevelWaveTime = Balance.RandomWaveLength();
             if (Main.CurrentWaveNumber > 1)
             {
-                LevelWaveTime = LevelWaveTime + 2;
-                _spawnMonstersTime = _spawnMonstersTime + 2;
+                LevelWaveTime = LevelWaveTime + Balance.WaveInterval;
+                _spawnMonstersTime = _spawnMonstersTime + Balance.WaveInterval;
             }
 
             if (WaveWithBoss(Main.CurrentWaveNumber))
@@ -584,7 +584,7 @@ namespace Assets.Scripts
                         {
                             MonstersGroups.FormMonsterGroup( MonsterClassification.MonsterByTier(Balance.ActualLevelNumber(Main.CurrentLevel)),
                                                             new Vector2[] {new Vector2(0, 0)}, 
-                                                            InstantiateMonstersMaxCooldown,
+                                                            0.1f,
                                                             SpawnMonsterXInterval,
                                                             0f
                                                             );

@@ -107,7 +107,7 @@ namespace Assets.Scripts
 
         public static bool IsLevel(int levelNumber)
         {
-            if (levelNumber % 6 > 0 || levelNumber == 0)
+            if (levelNumber % LevelsInWorldCount > 0 || levelNumber == 0)
                 return true;
             return false;
         }

@@ -399,7 +399,7 @@ namespace Assets.Scripts
 
             if (CurrentLevel != 0)
             {
-                string levelTitleText = Localization.GetLocalizedText("#level_title_name").Replace("[0]", LevelMap.WorldNumberByLevelNumber(CurrentLevel).ToString()).Replace("[1]", (CurrentLevel % 6).ToString());
+                string levelTitleText = Localization.GetLocalizedText("#level_title_name").Replace("[0]", LevelMap.WorldNumberByLevelNumber(CurrentLevel).ToString()).Replace("[1]", (CurrentLevel % LevelMap.LevelsInWorldCount).ToString());
                 ShowLevelTitle(levelTitleText, ColorLevelTitleNewLevel);
             }
         }
@@ -739,7 +739,7 @@ namespace Assets.Scripts
             int result = 0;
             for (int i = 0; i < Save.UnlockedLevels; i++)
             {
-                if (i % 6 == 0 && i != 0) continue; // boss levels are not counted
+                if (i % LevelMap.LevelsInWorldCount == 0 && i != 0) continue; // boss levels are not counted
                 result += GetStarsCountFromProgress(Save.LevelProgress[i]);
             }
 
@@ -2300,7 +2300,7 @@ namespace Assets.Scripts
 
             if (levelNumber > 0)
             {
-                levelTitle = Localization.GetLocalizedText("#level_scroll_title").Replace("[0]", LevelMap.WorldNumberByLevelNumber(levelNumber) + "-" + (levelNumber % 6));
+                levelTitle = Localization.GetLocalizedText("#level_scroll_title").Replace("[0]", LevelMap.WorldNumberByLevelNumber(levelNumber) + "-" + (levelNumber % LevelMap.LevelsInWorldCount));
                 GuiLevelSelect.transform.Find("Title").Find("Text").GetComponent<TextMesh>().text = levelTitle;
             }
             else
@@ -2857,7 +2857,7 @@ namespace Assets.Scripts
                 }
                 else
                 {
-                    if ((Save.UnlockedLevels - 1) % 6 == 0)
+                    if ((Save.UnlockedLevels - 1) % LevelMap.LevelsInWorldCount == 0)
                     {
                         GuiCompleteLevel.transform.Find("Unlocked").Find("Text").GetComponent<TextMesh>().text = Localization.GetLocalizedText("#level_complete_new_world_available");
                     }

@@ -198,15 +198,13 @@ public class Player : MonoBehaviour {
 	}
 
 	private static float UltimateCastingTimeAfterUpgrade() {
-		return UltimateCastingTime*(1-(float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Pyroblast_cast_time, Save.UpgradeProgress[13]));
+		return UltimateCastingTime*(1-(float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Pyroblast_cast_time, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Pyroblast_cast_time]));
 	}
 
 	public static void DamageWall(float damage, float positionX) {
 
 		if (Main.GameState == Main.GameStates.Game) {
-			bool broken = false;
-
-			broken = DamageArmorAndHealth(damage);
+			bool broken = DamageArmorAndHealth(damage);
 
 			if (!Main.ObjectiveDamageReceived) {
 				Main.ObjectiveDamageReceived = true;
@@ -274,14 +272,14 @@ public class Player : MonoBehaviour {
 			StartCastingTapPosition = Camera.main.ScreenToWorldPoint(Main.MainTapPosition());
 			SpellIsBeingCasted = true;
 			
-			GameObject pyroblast = Instantiate(Resources.Load("Spells/Spell_" + typeOfSpell)) as GameObject;
+			GameObject spell = Instantiate(Resources.Load("Spells/Spell_" + typeOfSpell)) as GameObject;
 			Vector3 tempStartCastingSpellPosition = new Vector3(StartCastingTapPosition.x, StartCastingTapPosition.y, -100);
-			pyroblast.transform.position = tempStartCastingSpellPosition;
-			Main.Spells.Add(pyroblast);
+			spell.transform.position = tempStartCastingSpellPosition;
+			Main.Spells.Add(spell);
 			
-			CatchedSpell = pyroblast;
+			CatchedSpell = spell;
 
-			PlaySound(pyroblast.GetComponent<Spell>().CastStartSound);
+			PlaySound(spell.GetComponent<Spell>().CastStartSound);
 			CatchedSpell.GetComponent<AudioSource>().enabled = true;
 			CatchedSpell.GetComponent<AudioSource>().volume = Save.SoundVolume;
 
@@ -339,19 +337,19 @@ public class Player : MonoBehaviour {
 
 	// after Upgrade, без учета текущего состояния
 	private static float HealthRegenAfterUpgrade() {
-		return (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Health_regeneration, Save.UpgradeProgress[6]);
+		return (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Health_regeneration, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Health_regeneration]);
 	}
 
 	private static float MaximumManaAfterUpgrade() {
-		return 100*(1f-(float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Fireball_cooldown, Save.UpgradeProgress[12]));
+		return MaxManaStandard*(1f-(float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Fireball_cooldown, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Fireball_cooldown]));
 	}
 
 	private static float MaximumHealthAfterUpgrade() {
-		return 100 + (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Max_health, Save.UpgradeProgress[2]);
+		return MaxHealthStandard + (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Max_health, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Max_health]);
 	}
 
 	private static float ArmorAfterUpgrade() {
-		return (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Armor, Save.UpgradeProgress[7]);
+		return (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Armor, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Armor]);
 	}
 
 	public static void TryCastFromSpellPanel(Spell.TypesOfSpell typeOfSpell) {
@@ -387,19 +385,17 @@ public class Player : MonoBehaviour {
 		}
 
 		if (typeOfSpell == Spell.TypesOfSpell.Windflaw) {
-			GameObject pyroblast = Instantiate(Resources.Load("Spells/Spell_" +typeOfSpell.ToString())) as GameObject;
-			Vector3 position = new Vector3();
-
-			position = new Vector3(0f,
+			GameObject spell = Instantiate(Resources.Load("Spells/Spell_" +typeOfSpell.ToString())) as GameObject;
+			Vector3 position = new Vector3(0f,
 			                       (Main.PlayerFort.GetComponent<BoxCollider2D>().offset.y +   // BoxCollider
 			                                Main.PlayerFort.GetComponent<BoxCollider2D>().size.y / 2)-0.5f, 47);
 			                       
-			pyroblast.transform.position = position;
-			Main.Spells.Add(pyroblast);
+			spell.transform.position = position;
+			Main.Spells.Add(spell);
 			
-			pyroblast.GetComponent<Rigidbody2D>().velocity = new Vector2(0,17.5f);
+			spell.GetComponent<Rigidbody2D>().velocity = new Vector2(0,17.5f);
 
-			PlaySound(pyroblast.GetComponent<Spell>().CastStartSound);
+			PlaySound(spell.GetComponent<Spell>().CastStartSound);
 		}
 		else if (typeOfSpell == Spell.TypesOfSpell.Thunderstorm) {
 
@@ -422,7 +418,7 @@ public class Player : MonoBehaviour {
 			}
 
 			UltimateSpells.CooldownRefresh(Spell.TypesOfSpell.Thunderstorm, killTotal*(float)Upgrades.UpgradeEffect(
-				Upgrades.UpgradeType.Thunderstorm_cooldown_on_hit, Save.UpgradeProgress[25]));
+				Upgrades.UpgradeType.Thunderstorm_cooldown_on_hit, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Thunderstorm_cooldown_on_hit]));
 			Effect.AddEffect(Vector3.zero, Vector3.one, Effect.TypeOfEffect.Thunderstorm, false, Vector2.zero, 0, 0, 1f);
 			Sound.PlaySound(Sound.SoundType.Spell_thunderstorm_cast_start);
 		}
@@ -508,15 +504,14 @@ public class Player : MonoBehaviour {
 
 	public static void CastSpell(Spell.TypesOfSpell typeOfSpell, Vector3 position, float angle) {
 		
-		GameObject pyroblast = Instantiate(Resources.Load("Spells/Spell_" + typeOfSpell.ToString())) as GameObject;
-		Vector3 someVector = new Vector3();
-		someVector = new Vector3(position.x, position.y, -100);
-		pyroblast.transform.position = someVector;
-		Main.Spells.Add(pyroblast);
+		GameObject spell = Instantiate(Resources.Load("Spells/Spell_" + typeOfSpell.ToString())) as GameObject;
+		Vector3 spellPosition = new Vector3(position.x, position.y, -100);
+		spell.transform.position = spellPosition;
+		Main.Spells.Add(spell);
 
-		PlaySound(pyroblast.GetComponent<Spell>().CastStartSound);
+		PlaySound(spell.GetComponent<Spell>().CastStartSound);
 
-		pyroblast.GetComponent<Spell>().Throw(angle);
+		spell.GetComponent<Spell>().Throw(angle);
 
 	}
 

@@ -61,9 +61,7 @@ namespace Assets.Scripts {
 
         float UpgradedDamage(float damage) {
             // Increasing spell damage based on upgrades
-            var newDamage = 0f;
-            newDamage = DamageAfterUpgrades(damage, ElementBySpell(TypeOfSpell));
-            return newDamage;
+            return DamageAfterUpgrades(damage, ElementBySpell(TypeOfSpell));
         }
 
         public static float DamageAfterUpgrades(float damage, Elements damageElement) {
@@ -71,22 +69,22 @@ namespace Assets.Scripts {
             var upgradeSpecificElement = 1d;
             switch (damageElement) {
                 case Elements.Fire:
-                    upgradeSpecificElement = 1d + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Fire_damage, Save.UpgradeProgress[4]);
+                    upgradeSpecificElement = 1d + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Fire_damage, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Fire_damage]);
                     break;
                 case Elements.Freeze:
-                    upgradeSpecificElement = 1d + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Freeze_damage, Save.UpgradeProgress[11]);
+                    upgradeSpecificElement = 1d + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Freeze_damage, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Freeze_damage]);
                     break;
                 case Elements.Lightning:
-                    upgradeSpecificElement = 1d + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Lightning_damage, Save.UpgradeProgress[27]);
+                    upgradeSpecificElement = 1d + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Lightning_damage, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Lightning_damage]);
                     break;
                 case Elements.Acid:
-                    upgradeSpecificElement = 1d + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Acid_damage, Save.UpgradeProgress[23]);
+                    upgradeSpecificElement = 1d + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Acid_damage, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Acid_damage]);
                     break;
                 case Elements.Air:
-                    upgradeSpecificElement = 1d + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Air_damage, Save.UpgradeProgress[19]);
+                    upgradeSpecificElement = 1d + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Air_damage, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Air_damage]);
                     break;
             }
-            var upgradeGeneralMagic = 1d + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Magic_damage, Save.UpgradeProgress[1]);
+            var upgradeGeneralMagic = 1d + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Magic_damage, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Magic_damage]);
             newDamage = (float)(damage * upgradeGeneralMagic);
             newDamage = (float)(newDamage * upgradeSpecificElement);
             return newDamage;
@@ -96,7 +94,7 @@ namespace Assets.Scripts {
             // Increasing freeze time based on upgrades
             var newFreezeTime = freezeTime;
             if (newFreezeTime > 0) {
-                newFreezeTime = (float)(freezeTime + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Freeze_time, Save.UpgradeProgress[9]));
+                newFreezeTime = (float)(freezeTime + Upgrades.UpgradeEffect(Upgrades.UpgradeType.Freeze_time, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Freeze_time]));
             }
             return newFreezeTime;
         }
@@ -106,12 +104,12 @@ namespace Assets.Scripts {
             switch (TypeOfSpell) {
                 case TypesOfSpell.Pyroblast:
                     {
-                        radiusMultiplier += Upgrades.UpgradeEffect(Upgrades.UpgradeType.Pyroblast_radius, Save.UpgradeProgress[5]);
+                        radiusMultiplier += Upgrades.UpgradeEffect(Upgrades.UpgradeType.Pyroblast_radius, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Pyroblast_radius]);
                         break;
                     }
                 case TypesOfSpell.Frostblast:
                     {
-                        radiusMultiplier += Upgrades.UpgradeEffect(Upgrades.UpgradeType.Frostblast_radius, Save.UpgradeProgress[10]);
+                        radiusMultiplier += Upgrades.UpgradeEffect(Upgrades.UpgradeType.Frostblast_radius, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Frostblast_radius]);
                         break;
                     }
             }
@@ -125,7 +123,7 @@ namespace Assets.Scripts {
             switch (TypeOfSpell) {
                 case TypesOfSpell.Acidcloud:
                     {
-                        radiusMultiplier += Upgrades.UpgradeEffect(Upgrades.UpgradeType.Acidcloud_radius, Save.UpgradeProgress[22]);
+                        radiusMultiplier += Upgrades.UpgradeEffect(Upgrades.UpgradeType.Acidcloud_radius, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Acidcloud_radius]);
                         break;
                     }
             }
@@ -142,7 +140,7 @@ namespace Assets.Scripts {
             // Upgrade individual damages and freeze times
             Damage = UpgradedDamage(Damage);
             if (Penetration > 0) {
-                if (Upgrades.UpgradeEffect(Upgrades.UpgradeType.Penetration, Save.UpgradeProgress[3]) > 0) {
+                if (Upgrades.UpgradeEffect(Upgrades.UpgradeType.Penetration, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Penetration]) > 0) {
                     Penetration = UpgradedDamage(Penetration);
                 } else {
                     Penetration = 0;
@@ -162,7 +160,7 @@ namespace Assets.Scripts {
                 if (_spawnFlyEffect <= 0) {
                     _spawnFlyEffect += SpawnEffectTime;
                     var speed = UnityEngine.Random.Range(FlyEffectsMinSpeed, FlyEffectsMaxSpeed);
-                    var direction = UnityEngine.Random.Range(0, 6.2831855f);
+                    var direction = UnityEngine.Random.Range(0, Mathf.PI * 2);
                     var moveSpeed = new Vector2(speed * Mathf.Cos(direction), speed * Mathf.Sin(direction));
                     var transparency = 1f;
                     // spell with no projectile (e.g. freeze to click) in tutorial level is transparent
@@ -187,7 +185,7 @@ namespace Assets.Scripts {
                 var count = CastEffectsCount[i];
                 for (var j = 0; j < count; j++) {
                     var speed = UnityEngine.Random.Range(CastEffectsMinSpeed, CastEffectsMaxSpeed);
-                    var direction = UnityEngine.Random.Range(0, 6.2831855f);
+                    var direction = UnityEngine.Random.Range(0, Mathf.PI * 2);
                     var moveSpeed = new Vector2(speed * Mathf.Cos(direction), speed * Mathf.Sin(direction));
                     Effect.AddEffect(_transform.position, Vector3.one, CastEffects[i], false, moveSpeed, -110, -90);
                 }
@@ -249,7 +247,7 @@ namespace Assets.Scripts {
                 var count = ExplodeEffectsCount[i];
                 for (var j = 0; j < count; j++) {
                     var speed = UnityEngine.Random.Range(ExplodeEffectsMinSpeed, ExplodeEffectsMaxSpeed) * explodeRadius.x;
-                    var direction = UnityEngine.Random.Range(0, 6.2831855f);
+                    var direction = UnityEngine.Random.Range(0, Mathf.PI * 2);
                     var moveSpeed = new Vector2(speed * Mathf.Cos(direction), speed * Mathf.Sin(direction));
                     Effect.AddEffect(_transform.position, Vector3.one, ExplodeEffects[i], false, moveSpeed, -35, -25);
                 }

@@ -18,19 +18,19 @@ namespace Assets.Scripts {
 			float result = 0f;
 			switch(typeOfSpell) {
 				case Spell.TypesOfSpell.Frostblast:
-					result = (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Frostblast_cooldown, Save.UpgradeProgress[14]);
-					if(Main.CurrentLevel == 0 && result > 1.5f){
-						result = 1.5f;
+					result = (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Frostblast_cooldown, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Frostblast_cooldown]);
+					if(Main.CurrentLevel == 0 && result > Tutorial.FrostblastCooldown){
+						result = Tutorial.FrostblastCooldown;
 					}
 					break;
 				case Spell.TypesOfSpell.Thunderstorm:
-					result = (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Thunderstorm_cooldown, Save.UpgradeProgress[26]);
+					result = (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Thunderstorm_cooldown, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Thunderstorm_cooldown]);
 					break;
 				case Spell.TypesOfSpell.Windflaw:
-					result = (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Windflaw_cooldown, Save.UpgradeProgress[18]);
+					result = (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Windflaw_cooldown, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Windflaw_cooldown]);
 					break;
 				case Spell.TypesOfSpell.Acidcloud:
-					result = (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Acidcloud_cooldown, Save.UpgradeProgress[21]);
+					result = (float)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Acidcloud_cooldown, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Acidcloud_cooldown]);
 					break;
 				default:
 					return 0f;
@@ -46,7 +46,7 @@ namespace Assets.Scripts {
 			switch(typeOfSpell) {
 				case Spell.TypesOfSpell.Frostblast:
 					if(!hardMax) {
-						result = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Frostblast_charges, Save.UpgradeProgress[8]);
+						result = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Frostblast_charges, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Frostblast_charges]);
 					} else{
 						result = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Frostblast_charges, Upgrades.MaxProgress(Upgrades.UpgradeType.Frostblast_charges));
 					}
@@ -58,7 +58,7 @@ namespace Assets.Scripts {
 					break;
 				case Spell.TypesOfSpell.Thunderstorm:
 					if(!hardMax) {
-						result = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Thunderstorm_charges, Save.UpgradeProgress[24]);
+						result = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Thunderstorm_charges, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Thunderstorm_charges]);
 					} else{
 						result = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Thunderstorm_charges, Upgrades.MaxProgress(Upgrades.UpgradeType.Thunderstorm_charges));
 					}
@@ -68,7 +68,7 @@ namespace Assets.Scripts {
 					break;
 				case Spell.TypesOfSpell.Windflaw:
 					if(!hardMax) {
-						result = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Windflaw_charges, Save.UpgradeProgress[16]);
+						result = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Windflaw_charges, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Windflaw_charges]);
 					} else{
 						result = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Windflaw_charges, Upgrades.MaxProgress(Upgrades.UpgradeType.Windflaw_charges));
 					}
@@ -78,7 +78,7 @@ namespace Assets.Scripts {
 					break;
 				case Spell.TypesOfSpell.Acidcloud:
 					if(!hardMax) {
-						result = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Acidcloud_charges, Save.UpgradeProgress[20]);
+						result = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Acidcloud_charges, Save.UpgradeProgress[(int)Upgrades.UpgradeType.Acidcloud_charges]);
 					} else{
 						result = (int)Upgrades.UpgradeEffect(Upgrades.UpgradeType.Acidcloud_charges, Upgrades.MaxProgress(Upgrades.UpgradeType.Acidcloud_charges));
 					}

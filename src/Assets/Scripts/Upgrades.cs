@@ -226,100 +226,100 @@ namespace Assets.Scripts{
 		/// Эффект улучшения.
 		/// </summary>
 		public static double UpgradeEffect(UpgradeType upgradeType, int progress) {
-			double suggest = 0;
+			double effect = 0;
 			if(Main.GameState == Main.GameStates.Game  &&  Main.CurrentLevel == 0) {
 				progress = 0;
 			}
 
 			switch(upgradeType) {
 				case UpgradeType.Magic_damage:
-					suggest = progress * 0.25;
+					effect = progress * 0.25;
 					break;
 				case UpgradeType.Penetration:
-					suggest = progress;
+					effect = progress;
 					break;
 				case UpgradeType.Pyroblast_radius:
-					suggest = progress * 0.10;
+					effect = progress * 0.10;
 					break;
 				case UpgradeType.Fire_damage:
-					suggest = progress * 0.10;
+					effect = progress * 0.10;
 					break;
 				case UpgradeType.Pyroblast_cast_time:
-					suggest = progress * 0.10;
+					effect = progress * 0.10;
 					break;
 				case UpgradeType.Fireball_cooldown:
-					suggest = progress * 0.20;
+					effect = progress * 0.20;
 					break;
 				// EARTH
 				case UpgradeType.Armor:
-					suggest = progress * 20;
+					effect = progress * 20;
 					break;
 				case UpgradeType.Decrease_damage:
-					suggest = progress;
+					effect = progress;
 					break;
 				case UpgradeType.Health_regeneration:
-					suggest = progress * 0.25;
+					effect = progress * 0.25;
 					break;
 				case UpgradeType.Max_health:
-					suggest = progress * 10;
+					effect = progress * 10;
 					break;
 				// ICE
 				case UpgradeType.Frostblast_charges:
-					suggest = progress + 1;
+					effect = progress + 1;
 					break;
 				case UpgradeType.Frostblast_cooldown:
-					suggest = 9f - progress*0.5f;
+					effect = 9f - progress*0.5f;
 					break;
 				case UpgradeType.Frostblast_radius:
-					suggest = progress * 0.10;
+					effect = progress * 0.10;
 					break;
 				case UpgradeType.Freeze_time:
-					suggest = progress * 0.5;
+					effect = progress * 0.5;
 					break;
 				case UpgradeType.Freeze_damage:
-					suggest = progress * 0.1;
+					effect = progress * 0.1;
 					break;
 				// AIR
 				case UpgradeType.Windflaw_charges:
-					suggest = progress;
+					effect = progress;
 					break;
 				case UpgradeType.Windflaw_cooldown_on_hit:
-					suggest = progress*0.05f;
+					effect = progress*0.05f;
 					break;
 				case UpgradeType.Windflaw_cooldown:
-					suggest = 18f - progress*0.5f;
+					effect = 18f - progress*0.5f;
 					break;
 				case UpgradeType.Air_damage:
-					suggest = progress * 0.1;
+					effect = progress * 0.1;
 					break;
 				// ACID
 				case UpgradeType.Acidcloud_charges:
-					suggest = progress;
+					effect = progress;
 					break;
 				case UpgradeType.Acidcloud_cooldown:
-					suggest = 12f - progress*0.5f;
+					effect = 12f - progress*0.5f;
 					break;
 				case UpgradeType.Acidcloud_radius:
-					suggest = progress * 0.10;
+					effect = progress * 0.10;
 					break;
 				case UpgradeType.Acid_damage:
-					suggest = progress * 0.10;
+					effect = progress * 0.10;
 					break;
 				// THUNDER
 				case UpgradeType.Thunderstorm_charges:
-					suggest = progress;
+					effect = progress;
 					break;
 				case UpgradeType.Thunderstorm_cooldown_on_hit:
-					suggest = progress*0.05f;
+					effect = progress*0.05f;
 					break;
 				case UpgradeType.Thunderstorm_cooldown:
-					suggest = 25f - progress*0.5f;
+					effect = 25f - progress*0.5f;
 					break;
 				case UpgradeType.Lightning_damage:
-					suggest = progress * 0.10;
+					effect = progress * 0.10;
 					break;
 			}
-			return suggest;
+			return effect;
 		}
 
 		/// <summary>
