@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Action = Assets.Scripts.GuiSprite.ButtonActions;
 
-// Playing a level, pausing and leaving it, the tutorial (issue 5, jobs 4, 5 and 2) and the monsters in them (issue 3)
+// Playing a level, pausing and leaving it, the tutorial and the monsters in them
 public class LevelTests : GameTest
 {
     private static readonly Vector2 FortZone = new Vector2(0.5f, 0.3f);

@@ -7,7 +7,7 @@ using Action = Assets.Scripts.GuiSprite.ButtonActions;
 using Skin = Assets.Scripts.Castle.CastleSkins;
 using Upgrade = Assets.Scripts.Upgrades.UpgradeType;
 
-// The level map, the upgrades, the castle skins and the wall to the next world (issue 6, jobs 3, 6, 7 and 11)
+// The level map, the upgrades, the castle skins and the wall to the next world
 public class MenuTests : GameTest
 {
     private const string Thin = "\u2009"; // the game's thousands separator

@@ -5,7 +5,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 using Action = Assets.Scripts.GuiSprite.ButtonActions;
 
-// The bank, the settings, the rate-the-game window, analytics and the debug cheats (issue 6, jobs 8, 9, 10, 13 and 14)
+// The bank, the settings, the rate-the-game window, analytics and the debug cheats
 public class ServicesTests : GameTest
 {
     // A saved game with 1000 gold and that many levels open, sound and music on (and the spellbook offered for an hour)

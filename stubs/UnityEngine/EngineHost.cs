@@ -13,8 +13,7 @@ namespace UnityEngine
     /// <summary>Entry points of the engine stand-in for the host program (what Unity's player loop does).</summary>
     public static class EngineHost
     {
-        static string _resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        public static string ResourcesPath { get => _resourcesPath; set { _resourcesPath = value; Resources.Clear(); } }
+        public static string ResourcesPath { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         static string _prefsPath = Environment.GetEnvironmentVariable("WIZARD_SWIPE_PREFS") is string env && env != ""
             ? env

@@ -24,8 +24,8 @@ namespace UnityEngine
         // Unity's "fake null": a destroyed object compares equal to null.
         public static bool operator ==(Object a, Object b)
         {
-            bool la = Alive(a), lb = Alive(b);
-            return la && lb ? ReferenceEquals(a, b) : la == lb;
+            bool aliveA = Alive(a), aliveB = Alive(b);
+            return aliveA && aliveB ? ReferenceEquals(a, b) : aliveA == aliveB;
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => Alive(o);

@@ -35,7 +35,6 @@ namespace Assets.Scripts {
         
         private void Animate() {
             int i = 0;
-            i = 0;
             if (((this._animationsStarted[i] == false) 
                         && (this._animationTime >= this._animationsStartTime[i]))) {
                 this._transform.Find("Logo_Text").localPosition = new UnityEngine.Vector3(0f, 10f, -250f);

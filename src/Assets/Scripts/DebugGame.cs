@@ -112,11 +112,11 @@ namespace Assets.Scripts {
             if (LevelMap.IsLevel((Save.UnlockedLevels - 1))) {
                 Save.UnlockedLevels = (Save.UnlockedLevels 
                             + Assets.Scripts.DebugGame.NumberOfUnlockedLevelsByCommand);
-                Save.LevelProgress[(tmpLastLevel - 1)] = ((byte)(4));
+                Save.LevelProgress[(tmpLastLevel - 1)] = 4;
                 for (int i = (tmpLastLevel - 1); (i < (Save.UnlockedLevels - 2)); i++) {
-                    Save.LevelProgress.Add(((byte)(4)));
+                    Save.LevelProgress.Add(4);
                 }
-                Save.LevelProgress.Add(((byte)(0)));
+                Save.LevelProgress.Add(0);
                 Save.LastLevel = (Save.UnlockedLevels - 1);
                 Save.WriteOnDisk();
                 LevelMap.RefreshScrollingMinMaxPositions();
@@ -136,11 +136,11 @@ namespace Assets.Scripts {
             if (LevelMap.IsLevel((Save.UnlockedLevels - 1))) {
                 Save.UnlockedLevels = (Save.UnlockedLevels 
                             + Assets.Scripts.DebugGame.NumberOfUnlockedLevelsByCommandLarge);
-                Save.LevelProgress[(tmpLastLevel - 1)] = ((byte)(4));
+                Save.LevelProgress[(tmpLastLevel - 1)] = 4;
                 for (int i = (tmpLastLevel - 1); (i < (Save.UnlockedLevels - 2)); i++) {
-                    Save.LevelProgress.Add(((byte)(4)));
+                    Save.LevelProgress.Add(4);
                 }
-                Save.LevelProgress.Add(((byte)(0)));
+                Save.LevelProgress.Add(0);
                 Save.LastLevel = (Save.UnlockedLevels - 1);
                 Save.WriteOnDisk();
                 LevelMap.RefreshScrollingMinMaxPositions();

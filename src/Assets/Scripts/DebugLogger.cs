@@ -40,8 +40,7 @@ namespace Assets.Scripts
             {
                 if (_transform != null)
                 {
-                    string str = text.ToString();
-                    _transform.Find("Window").Find("Text").Find("Log").GetComponent<TextMesh>().text = str;
+                    _transform.Find("Window").Find("Text").Find("Log").GetComponent<TextMesh>().text = text.ToString();
                 }
             }
             else

@@ -171,9 +171,9 @@ namespace Assets.Scripts
         {
             string eventName = "BuyIap";
 
-            Dictionary<string, object> watchingAdParameters = new Dictionary<string, object>();
-            watchingAdParameters.Add("iap_type", iapType);
-            Analytics.CustomEvent(eventName, watchingAdParameters);
+            Dictionary<string, object> buyIapParameters = new Dictionary<string, object>();
+            buyIapParameters.Add("iap_type", iapType);
+            Analytics.CustomEvent(eventName, buyIapParameters);
         }
 
         // EVENTS: Spellbook
@@ -192,9 +192,9 @@ namespace Assets.Scripts
         {
             string eventName = "SecretButtonResetProgress";
 
-            Dictionary<string, object> squareLevelCompletedParameters = new Dictionary<string, object>();
-            squareLevelCompletedParameters.Add("step_number", stepNumber);
-            Analytics.CustomEvent(eventName, squareLevelCompletedParameters);
+            Dictionary<string, object> resetProgressParameters = new Dictionary<string, object>();
+            resetProgressParameters.Add("step_number", stepNumber);
+            Analytics.CustomEvent(eventName, resetProgressParameters);
         }
 
 
@@ -203,10 +203,10 @@ namespace Assets.Scripts
         {
             string eventName = "UnlockCastleSkin";
 
-            Dictionary<string, object> squareLevelCompletedParameters = new Dictionary<string, object>();
-            squareLevelCompletedParameters.Add("castle_skin", castleSkin);
-            squareLevelCompletedParameters.Add("levels_unlocked", levelsUnlocked);
-            Analytics.CustomEvent(eventName, squareLevelCompletedParameters);
+            Dictionary<string, object> castleSkinParameters = new Dictionary<string, object>();
+            castleSkinParameters.Add("castle_skin", castleSkin);
+            castleSkinParameters.Add("levels_unlocked", levelsUnlocked);
+            Analytics.CustomEvent(eventName, castleSkinParameters);
         }
 
         // FINISH

@@ -16,8 +16,6 @@ namespace Assets.Scripts
 
         public static void CreateLevelMap()
         {
-            int MaxWorldNumber = 3 + (Save.UnlockedLevels - 1) / (LevelsInWorldCount);
-
             Main.GuiLevelMap = Instantiate(Resources.Load("GUI/Level_Map/GUI_Level_Map")) as GameObject;
 
 

@@ -68,14 +68,14 @@ namespace Assets.Scripts
             {
                 if (keyName.ToCharArray()[0] == '#')
                 {
-                    int c1 = 0;
-                    int c2 = 0;
+                    int keyColumn = 0;
+                    int localeColumn = 0;
                     bool isFound = false;
                     for (int i = 0; i < _keys.GetLength(1); i++)
                     {
                         if (_keys[0, i] == KeyColumnText)
                         {
-                            c1 = i;
+                            keyColumn = i;
                             isFound = true;
                             break;
                         }
@@ -92,7 +92,7 @@ namespace Assets.Scripts
                     {
                         if (_keys[0, i] == ((Languages)Save.Locale).ToString())
                         {
-                            c2 = i;
+                            localeColumn = i;
                             isFound = true;
                             break;
                         }
@@ -107,9 +107,9 @@ namespace Assets.Scripts
 
                     for (int i = 0; i < _keys.GetLength(0); i++)
                     {
-                        if ("#" + _keys[i, c1] == keyName)
+                        if ("#" + _keys[i, keyColumn] == keyName)
                         {
-                            localizedText = _keys[i, c2];
+                            localizedText = _keys[i, localeColumn];
                             wasKeyFound = true;
                             break;
 

@@ -59,7 +59,7 @@ namespace Assets.Scripts
 
         private static readonly Color FrozenColor = new Color(0.5f, 0.75f, 1f);
 
-        // Prefab data (src/Resources/prefabs.txt, sections [Monsters/<TypeOfMonster>])
+        // Prefab data (set on the Monsters/<TypeOfMonster> prefab)
         public TypeOfMonster MonsterType;
         public int Tier = -1;                                   // first actual level number the monster appears on; -1: never in random waves
         public MonsterClassification.MonsterClass[] Class = new MonsterClassification.MonsterClass[0];

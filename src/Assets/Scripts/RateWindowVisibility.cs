@@ -5,7 +5,7 @@ namespace Assets.Scripts {
 	public class RateWindowVisibility : MonoBehaviour {
 
 		public float VisibilityProgress;
-		private float _visililityTime;
+		private float _visibilityTime;
 
 		private const float MaxVisibilityTime = 0.35f;
 		
@@ -25,10 +25,10 @@ namespace Assets.Scripts {
 		
 		void Update() {
 			
-			if (_visililityTime < MaxVisibilityTime) {
-				_visililityTime += Time.unscaledDeltaTime;
-				if (_visililityTime >= MaxVisibilityTime) {
-					_visililityTime = MaxVisibilityTime;
+			if (_visibilityTime < MaxVisibilityTime) {
+				_visibilityTime += Time.unscaledDeltaTime;
+				if (_visibilityTime >= MaxVisibilityTime) {
+					_visibilityTime = MaxVisibilityTime;
 				}
 				ChangeVisibility();
 			}
@@ -37,7 +37,7 @@ namespace Assets.Scripts {
 		}
 
 		private void ChangeVisibility() {
-			VisibilityProgress = _visililityTime / MaxVisibilityTime;
+			VisibilityProgress = _visibilityTime / MaxVisibilityTime;
 			_windowScript.YByHeight = StartY + (EndY - StartY) * VisibilityProgress;
 			_windowScript.ColliderYByHeight = StartY + (EndY - StartY) * VisibilityProgress;
 			_backgroundSprite.color = new Color(_backgroundEndColor.r, _backgroundEndColor.g, 

@@ -111,7 +111,6 @@ namespace Assets.Scripts
             Color color;
             //--------------------------------------
             // Text color
-            color = _textMesh.color;
             color = _transform.GetComponent<GuiSprite>().ButtonColorTabSelected;
             _textMesh.color = new Color(color.r, color.g, color.b, color.a * transparency);
 

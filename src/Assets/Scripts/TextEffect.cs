@@ -72,7 +72,7 @@ namespace Assets.Scripts {
                 var moveSpeedNormal = new Vector2(0, 0.45f);
                 var moveSpeedMedium = new Vector2(0, 0.45f);
                 var moveSpeedSlow = new Vector2(0, 0.25f);
-                var moveSpeedFast = new Vector2(0, 0.05f);
+                var moveSpeedVerySlow = new Vector2(0, 0.05f);
                 switch (type) {
                     case TypeOfEffect.ManaAdded: {
                             // Cyan text about +1 mana added
@@ -138,7 +138,7 @@ namespace Assets.Scripts {
                             // Green ObjectiveComplete text
                             colorMain = new Color(0.25f, 1f, 0.25f, 0.5f);
                             characterSize = scaleSmall;
-                            moveSpeed = moveSpeedFast;
+                            moveSpeed = moveSpeedVerySlow;
                             gravityScale = 0;
                             minLifeTime = 3f;
                             maxLifeTime = 3f;
@@ -148,7 +148,7 @@ namespace Assets.Scripts {
                             // Red ObjectiveFailed text
                             colorMain = new Color(1f, 0.25f, 0f, 0.5f);
                             characterSize = scaleSmall;
-                            moveSpeed = moveSpeedFast;
+                            moveSpeed = moveSpeedVerySlow;
                             gravityScale = 0;
                             minLifeTime = 3f;
                             maxLifeTime = 3f;

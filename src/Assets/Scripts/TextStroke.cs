@@ -14,10 +14,10 @@ namespace Assets.Scripts {
             _meshRenderer = GetComponent<MeshRenderer>();
             // 8 copies to make outlines
             for (var i = 0; i < 8; i++) {
-                var textMesh = new GameObject("outline", typeof(TextMesh));
-                textMesh.transform.parent = transform;
-                textMesh.transform.localScale = new Vector3(1, 1, 1);
-                var meshRenderer = textMesh.GetComponent<MeshRenderer>();
+                var outline = new GameObject("outline", typeof(TextMesh));
+                outline.transform.parent = transform;
+                outline.transform.localScale = new Vector3(1, 1, 1);
+                var meshRenderer = outline.GetComponent<MeshRenderer>();
                 meshRenderer.material = new Material(_meshRenderer.material);
                 meshRenderer.castShadows = false;
                 meshRenderer.receiveShadows = false;

@@ -208,74 +208,74 @@ namespace Assets.Scripts
 					Main.CurrentTutorialObjectiveProgress = 0;
 					ChangeTutorialObjective(HighlightTutorialTimesOnChangeStep);
 
-					float monsterForm = 0.425f;
+					float monsterFormX = 0.425f;
 					float monsterFormY = 0.3f;
 					float monsterCamX = 0.15f;
-					float monsterCamY1 = 0.6f;
+					float monsterCamY = 0.6f;
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_runner,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(-monsterForm - 0.1f, 0.0f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(-monsterFormX - 0.1f, 0.0f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(monsterForm, 0.1f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(monsterFormX, 0.1f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(0.0f, -monsterFormY, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(0.0f, -monsterFormY, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_runner,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(0.0f, monsterFormY + 0.05f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(0.0f, monsterFormY + 0.05f, 0.0f),
 						false
 					);
 
 					monsterCamX = 0.85f;
-					monsterCamY1 = 0.6f;
+					monsterCamY = 0.6f;
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(-monsterForm, 0.05f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(-monsterFormX, 0.05f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_runner,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(monsterForm, -0.1f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(monsterFormX, -0.1f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(0.1f, -monsterFormY, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(0.1f, -monsterFormY, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(0.05f, monsterFormY - 0.05f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(0.05f, monsterFormY - 0.05f, 0.0f),
 						false
 					);
 
 					monsterCamX = 0.5f;
-					monsterCamY1 = 0.7f;
+					monsterCamY = 0.7f;
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_runner,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(-monsterForm - 0.15f, 0.0f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(-monsterFormX - 0.15f, 0.0f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(monsterForm, -0.1f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(monsterFormX, -0.1f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_runner,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(0.0f, -monsterFormY + 0.05f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(0.0f, -monsterFormY + 0.05f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_runner,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(-0.05f, monsterFormY, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(-0.05f, monsterFormY, 0.0f),
 						false
 					);
 					break;
@@ -290,23 +290,23 @@ namespace Assets.Scripts
 
 					// Monsters spawning for pyroblast practice:
 					SpawningMonsters = true;
-					monsterForm = 0.5f;
+					monsterFormX = 0.5f;
 					monsterFormY = 0.3f;
 					monsterCamX = 0.7f;
-					monsterCamY1 = 0.8f;
+					monsterCamY = 0.8f;
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior_moving,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(0.0f, 0.0f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(0.0f, 0.0f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior_moving,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(-monsterForm + 0.1f, monsterFormY, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(-monsterFormX + 0.1f, monsterFormY, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior_moving,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(monsterForm, monsterFormY + 0.1f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(monsterFormX, monsterFormY + 0.1f, 0.0f),
 						false
 					);
 					break;
@@ -319,9 +319,9 @@ namespace Assets.Scripts
 						GameAnalytics.FinishTutorialStep(GameAnalytics.TutorialStepName.FrostblastShow);
 					}
 
-					GameObject hintFrostbolt = Instantiate(Resources.Load("GUI/Hints/Hint_Cast_Frostblast")) as GameObject;
-					hintFrostbolt.transform.parent = Main.GuiGame.transform;
-					hintFrostbolt.name = TutorialHintTransformName;
+					GameObject hintFrostblast = Instantiate(Resources.Load("GUI/Hints/Hint_Cast_Frostblast")) as GameObject;
+					hintFrostblast.transform.parent = Main.GuiGame.transform;
+					hintFrostblast.name = TutorialHintTransformName;
 
 					// Monsters spawning for frostblast show:
 					SpawningMonsters = false;
@@ -332,74 +332,74 @@ namespace Assets.Scripts
 					ChangeTutorialObjective(HighlightTutorialTimesOnChangeStep);
 					Main.GuiGame.transform.Find("Spell_Panel").Find("Frostblast").Find("Highlight").gameObject.SetActive(true);
 
-					monsterForm = 0.425f;
+					monsterFormX = 0.425f;
 					monsterFormY = 0.3f;
 					monsterCamX = 0.15f;
-					monsterCamY1 = 0.6f;
+					monsterCamY = 0.6f;
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_runner,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(-monsterForm - 0.1f, 0.0f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(-monsterFormX - 0.1f, 0.0f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(monsterForm, 0.1f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(monsterFormX, 0.1f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(0.0f, -monsterFormY, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(0.0f, -monsterFormY, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(0.0f, monsterFormY + 0.05f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(0.0f, monsterFormY + 0.05f, 0.0f),
 						false
 					);
 
 					monsterCamX = 0.85f;
-					monsterCamY1 = 0.6f;
+					monsterCamY = 0.6f;
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(-monsterForm, 0.05f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(-monsterFormX, 0.05f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_runner,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(monsterForm, -0.1f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(monsterFormX, -0.1f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(0.1f, -monsterFormY, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(0.1f, -monsterFormY, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(0.05f, monsterFormY - 0.05f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(0.05f, monsterFormY - 0.05f, 0.0f),
 						false
 					);
 
 					monsterCamX = 0.5f;
-					monsterCamY1 = 0.7f;
+					monsterCamY = 0.7f;
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(-monsterForm - 0.15f, 0.0f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(-monsterFormX - 0.15f, 0.0f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(monsterForm, -0.1f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(monsterFormX, -0.1f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_runner,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(0.0f, -monsterFormY + 0.05f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(0.0f, -monsterFormY + 0.05f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(-0.05f, monsterFormY, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(-0.05f, monsterFormY, 0.0f),
 						false
 					);
 					break;
@@ -415,24 +415,24 @@ namespace Assets.Scripts
 					// Monsters spawning for frostblast practice:
 					SpawningMonsters = true;
 					Main.GuiGame.transform.Find("Spell_Panel").Find("Frostblast").Find("Highlight").gameObject.SetActive(false);
-					monsterForm = 0.5f;
+					monsterFormX = 0.5f;
 					monsterFormY = 0.3f;
 					monsterCamX = 0.3f;
-					monsterCamY1 = 0.8f;
+					monsterCamY = 0.8f;
 
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior_moving,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(0.0f, 0.0f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(0.0f, 0.0f, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior_moving,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(-monsterForm + 0.1f, monsterFormY, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(-monsterFormX + 0.1f, monsterFormY, 0.0f),
 						false
 					);
 					LevelGeneration.CreateMonster(
 						Monster.TypeOfMonster.Tutorial_skeleton_warrior_moving,
-						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY1)) + new Vector3(monsterForm, monsterFormY + 0.1f, 0.0f),
+						Camera.main.ScreenToWorldPoint(new Vector3(monsterCamX * GameScreen.Width(), GameScreen.ShiftY() + GameScreen.Height() * monsterCamY)) + new Vector3(monsterFormX, monsterFormY + 0.1f, 0.0f),
 						false
 					);
 					MonstersGroups.FormMonsterGroup(

@@ -8,7 +8,7 @@ namespace Assets.Scripts {
 		const int UltimateSpellsCount = 4;
 		static float[] _cooldown = new float[UltimateSpellsCount];
 		static int[] _charges = new int[UltimateSpellsCount];
-		static Transform[] _transform = new Transform[UltimateSpellsCount];
+		static Transform[] _spellButtons = new Transform[UltimateSpellsCount];
 		static Color ColorUnlockedLockedBar = new Color(0, 0, 0, 0.37f);
 
 		/// <summary>
@@ -95,7 +95,7 @@ namespace Assets.Scripts {
 		/// </summary>
 		public static void ResetCooldowns(bool resetToHardMax = false){
 			for(int i = 0; i < UltimateSpellsCount; i++) {
-				_transform[i] = Main.GuiGame.transform.Find("Spell_Panel").Find(NumberToSpell(i).ToString());
+				_spellButtons[i] = Main.GuiGame.transform.Find("Spell_Panel").Find(NumberToSpell(i).ToString());
 			}
 			FullyRefreshCooldowns(resetToHardMax);
 		}
@@ -182,36 +182,36 @@ namespace Assets.Scripts {
 		/// </summary>
 		static void RedrawSpellButton(Spell.TypesOfSpell typeOfSpell){
 			int spell = SpellToNumber(typeOfSpell);
-			_transform[spell].Find("Charges").GetComponent<TextMesh>().text = _charges[SpellToNumber(typeOfSpell)].ToString();
+			_spellButtons[spell].Find("Charges").GetComponent<TextMesh>().text = _charges[SpellToNumber(typeOfSpell)].ToString();
 			if(MaxCharges(typeOfSpell) > 0 || _charges[spell] > 0) {
-				_transform[spell].Find("Cooldowns/Locked").GetComponent<tk2dTiledSprite>().color = (2f * ColorUnlockedLockedBar + Castle.CurrentLockedSpellButtonsColor()) / 3f;
+				_spellButtons[spell].Find("Cooldowns/Locked").GetComponent<tk2dTiledSprite>().color = (2f * ColorUnlockedLockedBar + Castle.CurrentLockedSpellButtonsColor()) / 3f;
 				float cooldown = _cooldown[spell] / MaxCooldown(typeOfSpell);
 				if(_charges[spell] == 0) {
-					_transform[spell].Find("Cooldowns").Find("Hard").GetComponent<GuiSprite>().XSizeByWidth = cooldown * _transform[spell].Find("Button").GetComponent<GuiSprite>().XSizeByWidth;
-					_transform[spell].Find("Cooldowns").Find("Locked").GetComponent<GuiSprite>().XSizeByWidth = _transform[spell].Find("Button").GetComponent<GuiSprite>().XSizeByWidth;
-					_transform[spell].Find("Cooldowns").Find("Soft").GetComponent<GuiSprite>().XSizeByWidth = 0f;
+					_spellButtons[spell].Find("Cooldowns").Find("Hard").GetComponent<GuiSprite>().XSizeByWidth = cooldown * _spellButtons[spell].Find("Button").GetComponent<GuiSprite>().XSizeByWidth;
+					_spellButtons[spell].Find("Cooldowns").Find("Locked").GetComponent<GuiSprite>().XSizeByWidth = _spellButtons[spell].Find("Button").GetComponent<GuiSprite>().XSizeByWidth;
+					_spellButtons[spell].Find("Cooldowns").Find("Soft").GetComponent<GuiSprite>().XSizeByWidth = 0f;
 				} else {
-					_transform[spell].Find("Cooldowns").Find("Hard").GetComponent<GuiSprite>().XSizeByWidth = 0;
-					_transform[spell].Find("Cooldowns").Find("Locked").GetComponent<GuiSprite>().XSizeByWidth = 0;
+					_spellButtons[spell].Find("Cooldowns").Find("Hard").GetComponent<GuiSprite>().XSizeByWidth = 0;
+					_spellButtons[spell].Find("Cooldowns").Find("Locked").GetComponent<GuiSprite>().XSizeByWidth = 0;
 					if(_charges[spell] < MaxCharges(typeOfSpell)) {
-						_transform[spell].Find("Cooldowns").Find("Soft").GetComponent<GuiSprite>().XSizeByWidth = cooldown * _transform[spell].Find("Button").GetComponent<GuiSprite>().XSizeByWidth;
+						_spellButtons[spell].Find("Cooldowns").Find("Soft").GetComponent<GuiSprite>().XSizeByWidth = cooldown * _spellButtons[spell].Find("Button").GetComponent<GuiSprite>().XSizeByWidth;
 					}else{
-						_transform[spell].Find("Cooldowns").Find("Soft").GetComponent<GuiSprite>().XSizeByWidth = 0;
+						_spellButtons[spell].Find("Cooldowns").Find("Soft").GetComponent<GuiSprite>().XSizeByWidth = 0;
 					}
 				}
-				_transform[spell].Find("Charges").gameObject.SetActive(true);
+				_spellButtons[spell].Find("Charges").gameObject.SetActive(true);
 			} else {
-				_transform[spell].Find("Cooldowns/Locked").GetComponent<tk2dTiledSprite>().color = Castle.CurrentLockedSpellButtonsColor();
-				_transform[spell].Find("Cooldowns").Find("Hard").GetComponent<GuiSprite>().XSizeByWidth = _transform[spell].Find("Button").GetComponent<GuiSprite>().XSizeByWidth;
-				_transform[spell].Find("Cooldowns").Find("Locked").GetComponent<GuiSprite>().XSizeByWidth = _transform[spell].Find("Button").GetComponent<GuiSprite>().XSizeByWidth;
-				_transform[spell].Find("Cooldowns").Find("Soft").GetComponent<GuiSprite>().XSizeByWidth = 0f;
-				_transform[spell].Find("Charges").gameObject.SetActive(false);
+				_spellButtons[spell].Find("Cooldowns/Locked").GetComponent<tk2dTiledSprite>().color = Castle.CurrentLockedSpellButtonsColor();
+				_spellButtons[spell].Find("Cooldowns").Find("Hard").GetComponent<GuiSprite>().XSizeByWidth = _spellButtons[spell].Find("Button").GetComponent<GuiSprite>().XSizeByWidth;
+				_spellButtons[spell].Find("Cooldowns").Find("Locked").GetComponent<GuiSprite>().XSizeByWidth = _spellButtons[spell].Find("Button").GetComponent<GuiSprite>().XSizeByWidth;
+				_spellButtons[spell].Find("Cooldowns").Find("Soft").GetComponent<GuiSprite>().XSizeByWidth = 0f;
+				_spellButtons[spell].Find("Charges").gameObject.SetActive(false);
 			}
 			// Иконка дополнительных зарядов.
 			if(_charges[spell] > MaxCharges(typeOfSpell)) {
-				_transform[spell].Find("Extra_Charges").gameObject.SetActive(true);
+				_spellButtons[spell].Find("Extra_Charges").gameObject.SetActive(true);
 			}else{
-				_transform[spell].Find("Extra_Charges").gameObject.SetActive(false);
+				_spellButtons[spell].Find("Extra_Charges").gameObject.SetActive(false);
 			}
 		}
 
