@@ -370,10 +370,8 @@ namespace Assets.Scripts
 
     public bool CheckForPressed(bool onRelease)
     {
-      bool pressed = false;
-
       // check for pressed
-      pressed = CheckForButtonCollisions();
+      bool pressed = CheckForButtonCollisions();
 
       if (pressed && !onRelease)
       {
@@ -404,10 +402,8 @@ namespace Assets.Scripts
 
     public void CheckForPressedMobile()
     {
-      bool pressed = false;
-
       // check for pressed
-      pressed = CheckForButtonCollisions();
+      bool pressed = CheckForButtonCollisions();
 
       // check for fix mobile version
       // if selected not on tap

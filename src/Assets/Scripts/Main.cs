@@ -2382,9 +2382,9 @@ namespace Assets.Scripts
                     int spriteCollectionCount = 10;
                     for (int j = 1; j <= spriteCollectionCount; j++)
                     {
-                        string n = string.Empty;
-                        if (j > 1) n = "_" + j;
-                        string spriteCollectionName = "Monsters" + n;
+                        string collectionSuffix = string.Empty;
+                        if (j > 1) collectionSuffix = "_" + j;
+                        string spriteCollectionName = "Monsters" + collectionSuffix;
 
                         Monster.TypeOfMonster monsterType = MonsterClassification.MonsterByTier(Balance.ActualLevelNumber(levelNumber));
                         if (levelNumber == 0)
@@ -2422,9 +2422,9 @@ namespace Assets.Scripts
                     int spriteCollectionCount = 10;
                     for (int j = 1; j <= spriteCollectionCount; j++)
                     {
-                        string n = string.Empty;
-                        if (j > 1) n = "_" + j;
-                        string spriteCollectionName = "Monsters" + n;
+                        string collectionSuffix = string.Empty;
+                        if (j > 1) collectionSuffix = "_" + j;
+                        string spriteCollectionName = "Monsters" + collectionSuffix;
 
                         string bossSpritePostfix = "_move1";
                         if (Balance.BossOfLevel(levelNumber) == Monster.TypeOfMonster.Boss_bone_wall) 
